@@ -1,0 +1,9 @@
+namespace Spielbericht
+{
+	/// <summary>
+	/// Interaktionslogik für "App.xaml"
+	/// </summary>
+	public partial class App
+	{
+	}
+}

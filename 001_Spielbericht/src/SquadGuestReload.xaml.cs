@@ -1,0 +1,170 @@
+using Newtonsoft.Json;
+using EvraFen;
+using EvraFen.ESB;
+using Spielbericht.Core;
+using Spielbericht.Net;
+
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Syncfusion.SfSkinManager;
+
+
+namespace Spielbericht
+{
+    /// <summary>
+    /// Interaktionslogik für SquadGuestReload.xaml
+    /// </summary>
+    public partial class SquadGuestReload : Window
+    {
+
+        /// <summary>
+        /// Table bound to the grid. Every row starts unchecked, and only rows whose "Aktiv" box is
+        /// ticked are taken over by btnNext_Click.
+        /// </summary>
+        public DataTable dtGuest = new DataTable("Guest");
+        public SquadGuestReload()
+        {
+            this.InitializeComponent();
+
+
+            SfSkinManager.SetVisualStyle(dataGrid, Syncfusion.SfSkinManager.VisualStyles.Metro);
+        }
+
+        /// <summary>
+        /// Fills the grid with the guest team's passes fetched from the server. The columns are
+        /// added here, before any rows, so the column order must match the Rows.Add calls below.
+        /// </summary>
+        private async void Grid_Loaded(object sender, RoutedEventArgs e)
+        {
+            dtGuest.Columns.Add("Passnummer");
+            dtGuest.Columns.Add("Vorname");
+            dtGuest.Columns.Add("Nachname");
+            dtGuest.Columns.Add("Geburtsdatum");
+            dtGuest.Columns.Add("Trikotnummer");
+            // Aktiv is the only typed column. The other columns hold strings, so btnNext_Click
+            // parses Geburtsdatum and Trikotnummer back from text.
+            dtGuest.Columns.Add("Aktiv", typeof(bool));
+
+            Match currentMatch = SessionController.Instance.CurrentMatch;
+
+
+            PassportEnvelope request = new PassportEnvelope();
+            request.Team = currentMatch.GuestTeam;
+            request.TeamNr = currentMatch.GuestTeam.TeamNr;
+            var resultPassport = await RequestManager.DoPost<List<Passport>>("Passport", request);
+
+
+
+            // On an empty result no ItemsSource is set and the grid stays empty.
+            if (resultPassport.Count > 0)
+            {
+                // The Squad flag of the first pass applies to the whole list. When it is set,
+                // passes with positions OfficalA to OfficalD are left out. Otherwise every pass is
+                // listed.
+                bool squad = resultPassport[0].Squad;
+
+                foreach (var passport in resultPassport)
+                {
+                    if (squad)
+                    {
+                        if (passport.Position.PositionName != PositionName.OfficalA && passport.Position.PositionName != PositionName.OfficalB && passport.Position.PositionName != PositionName.OfficalC && passport.Position.PositionName != PositionName.OfficalD)
+                        {
+                            // The birthdate is stored as a short date string in the current
+                            // culture. Convert.ToDateTime in btnNext_Click parses it back with
+                            // that same culture.
+                            dtGuest.Rows.Add(passport.PassNumber, passport.Player.FirstName, passport.Player.LastName, passport.Player.Birthdate.ToShortDateString(), passport.Player.ShirtNumber, false);
+                        }
+                    }
+                    else
+                    {
+                        dtGuest.Rows.Add(passport.PassNumber, passport.Player.FirstName, passport.Player.LastName, passport.Player.Birthdate.ToShortDateString(), passport.Player.ShirtNumber, false);
+                    }
+
+                }
+                dataGrid.ItemsSource = dtGuest;
+            }
+        }
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            var formSquadGuest = new SquadGuest();
+            this.Close();
+            formSquadGuest.ShowDialog();
+
+        }
+        /// <summary>
+        /// Needs an open window named "SquadGuest1". Each ticked row whose pass number is not
+        /// already in that window's dtGuest is added to the match's guest team.
+        /// </summary>
+        private void btnNext_Click(object sender, RoutedEventArgs e)
+        {
+            Window window = null;
+            Match currentMatch = SessionController.Instance.CurrentMatch;
+            List<Passport> squadGuest = new List<Passport>();
+
+            DataTable dt = new DataTable();
+            for (int i = 0; i < Application.Current.Windows.Count; i++)
+            {
+                if (Application.Current.Windows[i].Name == "SquadGuest1")
+                {
+                    window = Application.Current.Windows[i] as SquadGuest;
+                    break;
+                }
+            }
+
+            dt = ((SquadGuest)window).dtGuest;
+
+
+            foreach (DataRow item in dtGuest.Rows)
+            {
+                if (Convert.ToBoolean(item["Aktiv"]))
+                {
+                    // Duplicates are matched only by pass number, compared as strings.
+                    EnumerableRowCollection<DataRow> query = from r in dt.AsEnumerable()
+                                                             where r.Field<string>("Passnummer") == item["Passnummer"].ToString()
+                                                             select r;
+
+                    if (query == null || query.Count() == 0)
+                    {
+                        var result = new Passport();
+                        result.PassNumber = item["Passnummer"].ToString();
+
+                        var player = new Person();
+                        player.LastName = item["Nachname"].ToString();
+                        player.FirstName = item["Vorname"].ToString();
+                        // The grid is editable. A date or shirt number that does not parse throws
+                        // here, and rows handled before it stay added to the match.
+                        player.Birthdate = Convert.ToDateTime(item["Geburtsdatum"]);
+                        player.ShirtNumber = Convert.ToInt32(item["Trikotnummer"]);
+                        result.Player = player;
+                        // The new pass gets no Position, only the squad flag.
+                        result.Squad = true;
+
+                        squadGuest.Add(result);
+                        currentMatch.GuestTeam.Passports.Add(result);
+
+                    }
+                    else
+                    {
+                        MessageBox.Show("Der Spieler " + item["Nachname"] + ", " + item["Vorname"] + " konnte nicht hinzugefügt werden, da der Spieler bereits vorhanden ist in den Pässen", "VELTEVIK|Spielbericht - Pässe nachladen", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+
+                    }
+
+                }
+
+
+
+            }
+
+            // Closing this window comes before ShowDialog, which blocks until the new SquadGuest
+            // closes.
+            var formSquadGuest = new SquadGuest();
+            this.Close();
+            formSquadGuest.ShowDialog();
+
+        }
+    }
+}
