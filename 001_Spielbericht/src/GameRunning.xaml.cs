@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Spielbericht.Core;
-using Spielbericht.Base;
 using Syncfusion.UI.Xaml.Grid;
 using Syncfusion.SfSkinManager;
 

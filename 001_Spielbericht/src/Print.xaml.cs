@@ -1,19 +1,22 @@
-using PdfSharp.Drawing;
-using PdfSharp.Drawing.Layout;
-using PdfSharp.Pdf;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Drawing.Layout;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Utils;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using SixLabors.ImageSharp.PixelFormats;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
-using Table = MigraDoc.DocumentObjectModel.Tables.Table;
-using Style = MigraDoc.DocumentObjectModel.Style;
-using VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment;
+using Table = MigraDocCore.DocumentObjectModel.Tables.Table;
+using Style = MigraDocCore.DocumentObjectModel.Style;
+using VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment;
 using EvraFen;
 using EvraFen.ESB;
 using EvraFen.Events;
@@ -59,9 +62,9 @@ namespace Spielbericht
 
             gfx.MUH = PdfFontEncoding.Unicode;
 
-            var mdocument = new MigraDoc.DocumentObjectModel.Document();
+            var mdocument = new MigraDocCore.DocumentObjectModel.Document();
             Paragraph paragraph = mdocument.AddSection().AddParagraph();
-            string filename = GetMigraDocImage("SIS_Logo.png");
+            ImageSource.IImageSource filename = GetMigraDocImage("SIS_Logo.png");
             Image image = paragraph.AddImage(filename);
             image.Height = "2,59cm";
             image.Width = "8cm";
@@ -77,9 +80,9 @@ namespace Spielbericht
 
             gfx.MUH = PdfFontEncoding.Unicode;
 
-            var mdocument = new MigraDoc.DocumentObjectModel.Document();
+            var mdocument = new MigraDocCore.DocumentObjectModel.Document();
             Paragraph paragraph = mdocument.AddSection().AddParagraph();
-            string filename = GetMigraDocImage("Grey_Background.png");
+            ImageSource.IImageSource filename = GetMigraDocImage("Grey_Background.png");
             Image image = paragraph.AddImage(filename);
             image.Height = "5,1cm";
             image.Width = "25cm";
@@ -221,11 +224,11 @@ namespace Spielbericht
 
             XFont defaultFont_normaler = new XFont("Verdana", 9);
 
-            var document_HomeTeam = new MigraDoc.DocumentObjectModel.Document();
+            var document_HomeTeam = new MigraDocCore.DocumentObjectModel.Document();
 
             Style style = document_HomeTeam.Styles["Normal"];
 
-            MigraDoc.DocumentObjectModel.Style cellStyle = document_HomeTeam.Styles.AddStyle("Table", "Normal");
+            MigraDocCore.DocumentObjectModel.Style cellStyle = document_HomeTeam.Styles.AddStyle("Table", "Normal");
             cellStyle.Font.Name = "Verdana";
             Unit fontsize = 9;
             cellStyle.Font.Size = fontsize;
@@ -241,7 +244,7 @@ namespace Spielbericht
 
             table_HomeTeam.Borders.Width = 0.75;
 
-            table_HomeTeam.Rows.LeftIndent = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(0);
+            table_HomeTeam.Rows.LeftIndent = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(0);
 
             // Rows are exactly 0.53 cm and never grow. A long name therefore cannot wrap into more
             // height, and the code shrinks its font instead.
@@ -249,36 +252,36 @@ namespace Spielbericht
 
             table_HomeTeam.Rows.Height = "0,53cm";
 
-            table_HomeTeam.Rows.VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Center;
+            table_HomeTeam.Rows.VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Center;
 
-            Column column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            Column column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(5));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(5));
             column.Format.Alignment = ParagraphAlignment.Left;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(2));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(2));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_HomeTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_HomeTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
 
@@ -572,7 +575,7 @@ namespace Spielbericht
                 }
             }
 
-            Unit unClubSite = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(8);
+            Unit unClubSite = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(8);
 
             // Tabelle auf Mitte
             double dWidth = (section.PageSetup.PageWidth.Centimeter - section.PageSetup.LeftMargin.Centimeter -
@@ -607,11 +610,11 @@ namespace Spielbericht
 
             XFont defaultFont_normal = new XFont("Verdana", 8, XFontStyle.Bold);
 
-            var document_Goals = new MigraDoc.DocumentObjectModel.Document();
+            var document_Goals = new MigraDocCore.DocumentObjectModel.Document();
 
             Style style = document_Goals.Styles["Normal"];
 
-            MigraDoc.DocumentObjectModel.Style cellStyle = document_Goals.Styles.AddStyle("Table", "Normal");
+            MigraDocCore.DocumentObjectModel.Style cellStyle = document_Goals.Styles.AddStyle("Table", "Normal");
             cellStyle.Font.Name = "Verdana";
             Unit fontsize = 8;
             cellStyle.Font.Size = fontsize;
@@ -631,18 +634,18 @@ namespace Spielbericht
 
             table_Goals.Rows.Height = "0,53cm";
 
-            table_Goals.Rows.VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Center;
+            table_Goals.Rows.VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Center;
 
-            Column column = table_Goals.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            Column column = table_Goals.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_Goals.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_Goals.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_Goals.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_Goals.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_Goals.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_Goals.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
             // Erste Kopfzeile
@@ -718,7 +721,7 @@ namespace Spielbericht
                 row2.Cells[3].AddParagraph(match.GoalsEnd2.ToString());
             }
 
-            Unit unClubSite = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(8);
+            Unit unClubSite = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(8);
 
             // Tabelle auf Mitte
             double dWidth = (section.PageSetup.PageWidth.Centimeter - section.PageSetup.LeftMargin.Centimeter -
@@ -751,11 +754,11 @@ namespace Spielbericht
 
             XFont defaultFont_normaler = new XFont("Verdana", 9, XFontStyle.Bold);
 
-            var document_GuestTeam = new MigraDoc.DocumentObjectModel.Document();
+            var document_GuestTeam = new MigraDocCore.DocumentObjectModel.Document();
 
             Style style = document_GuestTeam.Styles["Normal"];
 
-            MigraDoc.DocumentObjectModel.Style cellStyle = document_GuestTeam.Styles.AddStyle("Table", "Normal");
+            MigraDocCore.DocumentObjectModel.Style cellStyle = document_GuestTeam.Styles.AddStyle("Table", "Normal");
             cellStyle.Font.Name = "Verdana";
             Unit fontsize = 9;
             cellStyle.Font.Size = fontsize;
@@ -775,36 +778,36 @@ namespace Spielbericht
 
             table_GuestTeam.Rows.Height = "0,53cm";
 
-            table_GuestTeam.Rows.VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Center;
+            table_GuestTeam.Rows.VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Center;
 
-            Column column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            Column column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(5));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(5));
             column.Format.Alignment = ParagraphAlignment.Left;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(2));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(2));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
-            column = table_GuestTeam.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(1));
+            column = table_GuestTeam.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(1));
             column.Format.Alignment = ParagraphAlignment.Center;
 
             // Erste Kopfzeile
@@ -1065,14 +1068,14 @@ namespace Spielbericht
             }
 
             // Tabelle auf Mitte
-            Unit unClubSite = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(8);
+            Unit unClubSite = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(8);
 
             double dWidth = (section.PageSetup.PageWidth.Centimeter - section.PageSetup.LeftMargin.Centimeter -
              section.PageSetup.RightMargin.Centimeter - unClubSite.Centimeter) / 2;
 
             // Indents the guest table rows by half of what is left of the page width after both
             // margins and an 8 cm block.
-            table_GuestTeam.Rows.LeftIndent = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(dWidth);
+            table_GuestTeam.Rows.LeftIndent = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(dWidth);
 
 
             // Rahmen um Tabelle
@@ -1183,12 +1186,12 @@ namespace Spielbericht
         #endregion
 
         /// <summary>
-        /// Loads an embedded image by file name and returns it in a form MigraDoc accepts in place
-        /// of a path.
+        /// Loads an embedded image by file name and returns it as an image source for MigraDoc.
         /// </summary>
-        protected static string GetMigraDocImage(string imageName)
+        protected static ImageSource.IImageSource GetMigraDocImage(string imageName)
         {
-            return ConvertToMigraDocFilename(LoadAssemblyImage(
+            ImageSource.ImageSourceImpl = ImageSource.ImageSourceImpl ?? new ImageSharpImageSource<Rgba32>();
+            return ImageSource.FromBinary(imageName, () => LoadAssemblyImage(
               string.Format("Spielbericht.Resources.{0}", imageName)));
         }
 
@@ -1212,13 +1215,6 @@ namespace Spielbericht
                 stream.Read(data, 0, count);
                 return data;
             }
-        }
-
-        protected static string ConvertToMigraDocFilename(byte[] image)
-        {
-            // The "base64:" prefix lets MigraDoc take the image from the encoded bytes instead of
-            // from a path on disk.
-            return string.Format("base64:{0}", Convert.ToBase64String(image));
         }
 
         private void btnMatchReport_Click(object sender, RoutedEventArgs e)

@@ -299,7 +299,7 @@ namespace Spielbericht
                                                                   passport.Player.ShirtNumber,
                                                                   passport.Active,
                                                                   false,
-                                                                  (passport.Position.PositionName == PositionName.Torwart) ? true : false,
+                                                                  (passport.Position.PositionName == PositionName.Goalkeeper) ? true : false,
                                                                   false
                                                                 });
               }
@@ -356,7 +356,7 @@ namespace Spielbericht
                                                                 passport.Player.ShirtNumber,
                                                                 passport.Active,
                                                                 false,
-                                                                (passport.Position != null && passport.Position.PositionName == PositionName.Torwart) ? true : false,
+                                                                (passport.Position != null && passport.Position.PositionName == PositionName.Goalkeeper) ? true : false,
                                                                 false
                                                               });
           }

@@ -5,11 +5,11 @@ using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using TheArtOfDev.HtmlRenderer.PdfSharp;
+using PdfSharp = PdfSharpCore;
 using System.Data;
 using System.Windows;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
-using TheArtOfDev.HtmlRenderer.Core;
 
 namespace Spielbericht.Core
 {
@@ -117,9 +117,9 @@ namespace Spielbericht.Core
             HTMLReport = HTMLReport.Replace("{Home}", value.Match.HomeTeam.Name);
             HTMLReport = HTMLReport.Replace("{Guest}", value.Match.GuestTeam.Name);
 
-            // A Selection value other than None, OK or NOK leaves the placeholder text in the
+            // A Selection value other than NothingSelected, OK or NOK leaves the placeholder text in the
             // output.
-            if (value.Field == Selection.None)
+            if (value.Field == Selection.NothingSelected)
             {
                 HTMLReport = HTMLReport.Replace("{Field}", "keine Auswahl getroffen");
             }
@@ -134,7 +134,7 @@ namespace Spielbericht.Core
 
             HTMLReport = HTMLReport.Replace("{Staff}", value.Staff.ToString());
 
-            if (value.Clothing == Selection.None)
+            if (value.Clothing == Selection.NothingSelected)
             {
                 HTMLReport = HTMLReport.Replace("{Dress}", "keine Auswahl getroffen");
             }
@@ -147,7 +147,7 @@ namespace Spielbericht.Core
                 HTMLReport = HTMLReport.Replace("{Dress}", "nicht OK");
             }
 
-            if (value.Balls == Selection.None)
+            if (value.Balls == Selection.NothingSelected)
             {
                 HTMLReport = HTMLReport.Replace("{Balls}", "keine Auswahl getroffen");
             }
@@ -167,7 +167,7 @@ namespace Spielbericht.Core
             HTMLReport = HTMLReport.Replace("{GoalsHT1}", value.Match.GoalsHT1.ToString());
             HTMLReport = HTMLReport.Replace("{GoalsHT2}", value.Match.GoalsHT2.ToString());
 
-            if (value.PassportCheck == Selection.None)
+            if (value.PassportCheck == Selection.NothingSelected)
             {
                 HTMLReport = HTMLReport.Replace("{PassControl}", "keine Auswahl getroffen");
             }

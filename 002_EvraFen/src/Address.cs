@@ -1,0 +1,9 @@
+namespace EvraFen
+{
+    /// <summary>
+    /// Address of a team.
+    /// </summary>
+    public class Address
+    {
+    }
+}

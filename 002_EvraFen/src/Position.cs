@@ -1,0 +1,9 @@
+namespace EvraFen
+{
+    public class Position
+    {
+        public PositionName PositionName { get; set; }
+
+        public bool Goalkeeper { get; set; }
+    }
+}

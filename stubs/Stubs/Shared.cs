@@ -1,0 +1,50 @@
+// Stand-ins for the Syncfusion WPF shared controls and skin manager, which are not served here.
+// Written for this project from its callers, with only the members they use.
+using System.ComponentModel;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Syncfusion.Windows.Shared
+{
+    public class NotificationObject : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+    }
+
+    /// <summary>
+    /// A text box for an amount in the current culture's currency. An empty or unreadable text is a
+    /// null Value.
+    /// </summary>
+    public class CurrencyTextBox : TextBox
+    {
+        public decimal? Value
+        {
+            get
+            {
+                decimal value;
+                return decimal.TryParse(Text, NumberStyles.Currency, CultureInfo.CurrentCulture, out value) ? value : (decimal?)null;
+            }
+            set { Text = value.HasValue ? value.Value.ToString("C", CultureInfo.CurrentCulture) : ""; }
+        }
+    }
+}
+
+namespace Syncfusion.SfSkinManager
+{
+    public enum VisualStyles
+    {
+        Default,
+        Metro
+    }
+
+    /// <summary>
+    /// Stand-in: themes are not rebuilt, so the controls keep WPF's own look.
+    /// </summary>
+    public static class SfSkinManager
+    {
+        public static void SetVisualStyle(DependencyObject obj, VisualStyles style)
+        {
+        }
+    }
+}
