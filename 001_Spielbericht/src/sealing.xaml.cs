@@ -187,7 +187,7 @@ namespace Spielbericht
             {
                 // One ping decides online for the whole session. A failed status or any exception
                 // counts as offline.
-                if (ping.Send("203.0.113.10").Status == System.Net.NetworkInformation.IPStatus.Success)
+                if (ping.Send(Properties.Settings.Default.PingAddress).Status == System.Net.NetworkInformation.IPStatus.Success)
                 {
                     SessionController.Instance.online = true;
                 }

@@ -13,7 +13,7 @@ namespace Spielbericht.Net
     public class RequestManager
     {
 
-        private const String API_URL = "https://api.sis-handball.de/api";
+        private static String API_URL { get { return Properties.Settings.Default.ApiUrl; } }
         // Haltet uns eine Instanz
         private static HttpClient client = new HttpClient();
 

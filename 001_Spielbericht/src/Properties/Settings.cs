@@ -1,7 +1,7 @@
 namespace Spielbericht.Properties
 {
     /// <summary>
-    /// The app's settings.
+    /// The app's settings. ApiUrl and PingAddress can be set in the app's config file.
     /// </summary>
     internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase
     {
@@ -32,6 +32,26 @@ namespace Spielbericht.Properties
         {
             get { return ((bool)(this["frmSquadGuest"])); }
             set { this["frmSquadGuest"] = value; }
+        }
+
+        /// <summary>
+        /// Address of the web service; every route is appended to it.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSetting()]
+        [global::System.Configuration.DefaultSettingValue("https://api.sis-handball.de/api")]
+        public string ApiUrl
+        {
+            get { return ((string)(this["ApiUrl"])); }
+        }
+
+        /// <summary>
+        /// Host whose ping decides whether the app is online.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSetting()]
+        [global::System.Configuration.DefaultSettingValue("203.0.113.10")]
+        public string PingAddress
+        {
+            get { return ((string)(this["PingAddress"])); }
         }
     }
 }
