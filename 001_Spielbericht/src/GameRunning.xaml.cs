@@ -30,6 +30,9 @@ namespace Spielbericht
         public GameRunning()
         {
             InitializeComponent();
+            var gridViewModel = new ViewModel.GridViewModel();
+            dgHome.ItemsSource = gridViewModel.SquadHomeDetails;
+            dgGuest.ItemsSource = gridViewModel.SquadGuestDetails;
             SfSkinManager.SetVisualStyle(dgHome, Syncfusion.SfSkinManager.VisualStyles.Metro);
             SfSkinManager.SetVisualStyle(dgGuest, Syncfusion.SfSkinManager.VisualStyles.Metro);
             this.dgHome.CurrentCellEndEdit += new CurrentCellEndEditEventHandler(dataGrid_CurrentCellEndEdit);

@@ -377,7 +377,7 @@ namespace Spielbericht
 			{
 				if (Current_SIM.Passwords != null && Current_SIM.Passwords.GuestBeforeGame != null)
 				{
-					txtPasswordGuest.Password = crypt.decrypt(Current_SIM.Passwords.GuestBeforeGame, "CRYPT_KEY_PLACEHOLDER");
+					txtPasswordGuest.Password = crypt.decrypt(Current_SIM.Passwords.GuestBeforeGame, "YOUR_ENCRYPTION_KEY");
 					BrushConverter bc = new BrushConverter();
 					txtPasswordGuest.Background = (Brush)bc.ConvertFrom("#5cb85c");
 				}

@@ -364,7 +364,7 @@ namespace Spielbericht
             {
                 if (sim.Passwords != null && sim.Passwords.HomeBeforeGame != null)
                 {
-                    txtPasswordHome.Password = crypt.decrypt(sim.Passwords.HomeBeforeGame, "<crypt-passphrase>");
+                    txtPasswordHome.Password = crypt.decrypt(sim.Passwords.HomeBeforeGame, "YOUR_ENCRYPTION_KEY");
                     var bc = new System.Windows.Media.BrushConverter();
                     txtPasswordHome.Background = (System.Windows.Media.Brush)bc.ConvertFrom("#5cb85c");
                 }
