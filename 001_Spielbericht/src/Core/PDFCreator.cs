@@ -117,8 +117,8 @@ namespace Spielbericht.Core
             HTMLReport = HTMLReport.Replace("{Home}", value.Match.HomeTeam.Name);
             HTMLReport = HTMLReport.Replace("{Guest}", value.Match.GuestTeam.Name);
 
-            // A Selection value other than NothingSelected, OK or NOK leaves the placeholder text in the
-            // output.
+            // A Selection value other than NothingSelected, OK or NOK leaves the placeholder text in
+            // the output.
             if (value.Field == Selection.NothingSelected)
             {
                 HTMLReport = HTMLReport.Replace("{Field}", "keine Auswahl getroffen");
