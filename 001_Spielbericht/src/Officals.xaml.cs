@@ -187,9 +187,8 @@ namespace Spielbericht
         // Berechnung für die Schiedsrichterabrechnung / Gesamt
         private void CalcRef()
         {
-            // Value is a nullable decimal, so an empty box makes its row total null, and then the
-            // overall total too. Example: 12.50 travel plus 20.00 allowance gives 32.50; with the
-            // second referee at 0 the overall total is 32.50.
+            // An empty box counts as 0. Example: 12.50 travel plus 20.00 allowance gives 32.50; with
+            // the second referee at 0 the overall total is 32.50.
             txtReferee1Total.Value = txtReferee1km.Value + txtReferee1Expenses.Value;
             txtReferee2Total.Value = txtReferee2km.Value + txtReferee2Expenses.Value;
             txtRefereeTotal.Value = txtReferee1Total.Value + txtReferee2Total.Value;
@@ -469,8 +468,7 @@ namespace Spielbericht
                     // The placeholder and an empty box both save as an empty name.
                     referee.LastName = ((txtReferee1Name.Text != "") && (txtReferee1Name.Text != "Name")) ? txtReferee1Name.Text.ToString() : "";
                     referee.FirstName = ((txtReferee1FirstName.Text != "") && (txtReferee1FirstName.Text != "Vorname")) ? txtReferee1FirstName.Text.ToString() : "";
-                    // Value is a nullable decimal, and reading .Value of an empty box throws. So
-                    // both cost boxes of an active referee must hold a number when saving.
+                    // An empty cost box has the Value 0, so it is saved as 0.
                     cost.TravelCosts = txtReferee1km.Value.Value;
                     cost.Allowance = txtReferee1Expenses.Value.Value;
                     referee.Cost = cost;

@@ -393,6 +393,7 @@ namespace Spielbericht
 				txtOfficalDFirstName.IsEnabled = false;
 				txtOfficalDLastName.IsEnabled = false;
 				dataGrid.IsEnabled = false;
+				btnReloadSquad.IsEnabled = false;
 			}
 
 			//FALLS GASTPASSWORT HINTERLEGT UND NICHT VERSIEGELT
@@ -435,6 +436,7 @@ namespace Spielbericht
 		/// </summary>
 		private void btnReloadSquad_Click(object sender, RoutedEventArgs e)
 		{
+			dtGuest.TableName = "Guest";
 			Helper.WritePassportsToSIM(SessionController.Instance.CurrentMatch, dtGuest, txtOfficalALastName, txtOfficalAFirstName, txtOfficalBLastName, txtOfficalBFirstName, txtOfficalCLastName, txtOfficalCFirstName, txtOfficalDLastName, txtOfficalDFirstName);
 			SquadGuestReload f_squ = new SquadGuestReload();
 			Hide();
@@ -479,6 +481,7 @@ namespace Spielbericht
 			txtOfficalDFirstName.IsEnabled = true;
 			txtOfficalDLastName.IsEnabled = true;
 			dataGrid.IsEnabled = true;
+			btnReloadSquad.IsEnabled = true;
 		}
 		/// <summary>
 		/// Event wenn der Menü-Button gedrückt wird

@@ -378,6 +378,7 @@ namespace Spielbericht
                 txtOfficalDFirstName.IsEnabled = false;
                 txtOfficalDLastName.IsEnabled = false;
                 dataGrid.IsEnabled = false;
+                btnReloadSquad.IsEnabled = false;
             }
 
             // Unlocking is offered only for a password lock, never while the match is sealed.
@@ -479,6 +480,7 @@ namespace Spielbericht
             txtOfficalDFirstName.IsEnabled = true;
             txtOfficalDLastName.IsEnabled = true;
             dataGrid.IsEnabled = true;
+            btnReloadSquad.IsEnabled = true;
         }
 
         private void btnMenue_Click(object sender, RoutedEventArgs e)

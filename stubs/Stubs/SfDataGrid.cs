@@ -193,11 +193,12 @@ namespace Syncfusion.UI.Xaml.Grid
         private readonly DataGrid grid = new DataGrid { AutoGenerateColumns = false, CanUserDeleteRows = false, SelectionMode = DataGridSelectionMode.Single };
         private object itemsSource;
         private bool editing;
+        private int? editedIndex;
 
         public SfDataGrid()
         {
             Content = grid;
-            SelectionController = new GridSelectionController(grid);
+            SelectionController = new GridSelectionController(this);
             grid.BeginningEdit += Grid_BeginningEdit;
             grid.CellEditEnding += Grid_CellEditEnding;
             grid.InitializingNewItem += Grid_InitializingNewItem;
@@ -228,9 +229,12 @@ namespace Syncfusion.UI.Xaml.Grid
 
         public DataGridLengthUnitType ColumnSizer { get; set; } = DataGridLengthUnitType.Auto;
 
+        /// <summary>
+        /// While the grid's events run, the edited row, or -1 for the add-new row.
+        /// </summary>
         public int SelectedIndex
         {
-            get { return grid.SelectedIndex; }
+            get { return editedIndex ?? grid.SelectedIndex; }
         }
 
         public CollectionViewAdv View
@@ -239,6 +243,17 @@ namespace Syncfusion.UI.Xaml.Grid
         }
 
         public GridSelectionController SelectionController { get; }
+
+        /// <summary>
+        /// The cell last edited, or moved to by MoveCurrentCell. It stays while WPF moves on, so
+        /// that what the windows write into it later still lands in the edited cell.
+        /// </summary>
+        internal DataGridCellInfo CurrentCell { get; private set; }
+
+        internal DataGrid Grid
+        {
+            get { return grid; }
+        }
 
         /// <summary>
         /// A DataTable is shown through its default view, and the getter gives back the table. With
@@ -290,7 +305,7 @@ namespace Syncfusion.UI.Xaml.Grid
             {
                 grid.SelectedIndex = recordIndex;
             }
-            grid.CurrentCell = new DataGridCellInfo(grid.Items[recordIndex], grid.Columns[rowColumnIndex.ColumnIndex]);
+            grid.CurrentCell = CurrentCell = new DataGridCellInfo(grid.Items[recordIndex], grid.Columns[rowColumnIndex.ColumnIndex]);
         }
 
         private RowColumnIndex CellIndex(DataGridRow row, DataGridColumn column)
@@ -298,10 +313,44 @@ namespace Syncfusion.UI.Xaml.Grid
             return new RowColumnIndex(row.GetIndex() + 1, grid.Columns.IndexOf(column));
         }
 
+        private static int RecordIndex(DataGridRow row)
+        {
+            return row.IsNewItem ? -1 : row.GetIndex();
+        }
+
+        /// <summary>
+        /// Raises an event with SelectedIndex and CurrentCell naming the edited row and cell.
+        /// </summary>
+        private void Raise(DataGridCellInfo cell, int index, Action raise)
+        {
+            CurrentCell = cell;
+            editedIndex = index;
+            raise();
+            editedIndex = null;
+        }
+
         private void Grid_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
-            var args = new CurrentCellBeginEditEventArgs(CellIndex(e.Row, e.Column), Columns[grid.Columns.IndexOf(e.Column)]);
-            CurrentCellBeginEdit?.Invoke(this, args);
+            RowColumnIndex rowColumnIndex = CellIndex(e.Row, e.Column);
+            GridColumn column = Columns[grid.Columns.IndexOf(e.Column)];
+            var cell = new DataGridCellInfo(e.Row.Item, e.Column);
+            if (column is GridCheckBoxColumn)
+            {
+                // A check box is not edited: a click or the space key toggles the value in the row
+                // and raises CurrentCellValueChanged.
+                e.Cancel = true;
+                var key = e.EditingEventArgs as KeyEventArgs;
+                if (e.EditingEventArgs is MouseButtonEventArgs || (key != null && key.Key == Key.Space))
+                {
+                    DataRow row = ((DataRowView)e.Row.Item).Row;
+                    row[column.MappingName] = !(row[column.MappingName] is bool && (bool)row[column.MappingName]);
+                    Raise(cell, RecordIndex(e.Row), () => CurrentCellValueChanged?.Invoke(this, new CurrentCellValueChangedEventArgs(rowColumnIndex, column)));
+                }
+                return;
+            }
+
+            var args = new CurrentCellBeginEditEventArgs(rowColumnIndex, column);
+            Raise(cell, RecordIndex(e.Row), () => CurrentCellBeginEdit?.Invoke(this, args));
             e.Cancel = args.Cancel;
             editing = !args.Cancel;
         }
@@ -316,13 +365,23 @@ namespace Syncfusion.UI.Xaml.Grid
 
             RowColumnIndex rowColumnIndex = CellIndex(e.Row, e.Column);
             GridColumn column = Columns[grid.Columns.IndexOf(e.Column)];
+            var cell = new DataGridCellInfo(e.Row.Item, e.Column);
+            int index = RecordIndex(e.Row);
             // The cell writes its value into the row after this event, so the row is committed and
             // the events raised once that is done; the handlers read the new value from the table.
-            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+            // By then WPF may have moved its current cell and selection on, so the events name
+            // the edited row and cell. A cell that Tab already opened for editing stays open.
+            Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
-                grid.CommitEdit(DataGridEditingUnit.Row, true);
-                CurrentCellValueChanged?.Invoke(this, new CurrentCellValueChangedEventArgs(rowColumnIndex, column));
-                CurrentCellEndEdit?.Invoke(this, new CurrentCellEndEditEventArgs(rowColumnIndex));
+                if (!editing)
+                {
+                    grid.CommitEdit(DataGridEditingUnit.Row, true);
+                }
+                Raise(cell, index, () =>
+                {
+                    CurrentCellValueChanged?.Invoke(this, new CurrentCellValueChangedEventArgs(rowColumnIndex, column));
+                    CurrentCellEndEdit?.Invoke(this, new CurrentCellEndEditEventArgs(rowColumnIndex));
+                });
             }));
         }
 
@@ -355,9 +414,9 @@ namespace Syncfusion.UI.Xaml.Grid
 
     public class GridSelectionController
     {
-        internal GridSelectionController(DataGrid grid)
+        internal GridSelectionController(SfDataGrid dataGrid)
         {
-            CurrentCellManager = new CurrentCellManager(grid);
+            CurrentCellManager = new CurrentCellManager(dataGrid);
         }
 
         public CurrentCellManager CurrentCellManager { get; }
@@ -365,20 +424,29 @@ namespace Syncfusion.UI.Xaml.Grid
 
     public class CurrentCellManager
     {
-        private readonly DataGrid grid;
+        private readonly SfDataGrid dataGrid;
 
-        internal CurrentCellManager(DataGrid grid)
+        internal CurrentCellManager(SfDataGrid dataGrid)
         {
-            this.grid = grid;
+            this.dataGrid = dataGrid;
         }
 
         public DataColumnBase CurrentCell
         {
-            get { return new DataColumnBase(grid.CurrentCell); }
+            get { return new DataColumnBase(dataGrid.CurrentCell); }
         }
 
+        /// <summary>
+        /// Ends the edit of the current cell if WPF still edits it; a cell that Tab opened since
+        /// stays open.
+        /// </summary>
         public bool EndEdit(bool canCommit = true)
         {
+            DataGrid grid = dataGrid.Grid;
+            if (grid.CurrentCell.Item != dataGrid.CurrentCell.Item || grid.CurrentCell.Column != dataGrid.CurrentCell.Column)
+            {
+                return true;
+            }
             return canCommit ? grid.CommitEdit() : grid.CancelEdit();
         }
     }

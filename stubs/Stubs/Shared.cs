@@ -13,8 +13,8 @@ namespace Syncfusion.Windows.Shared
     }
 
     /// <summary>
-    /// A text box for an amount in the current culture's currency. An empty or unreadable text is a
-    /// null Value.
+    /// A text box for an amount in the current culture's currency. With no null option, as the
+    /// windows use it, an empty or unreadable text is the Value 0.
     /// </summary>
     public class CurrencyTextBox : TextBox
     {
@@ -23,7 +23,8 @@ namespace Syncfusion.Windows.Shared
             get
             {
                 decimal value;
-                return decimal.TryParse(Text, NumberStyles.Currency, CultureInfo.CurrentCulture, out value) ? value : (decimal?)null;
+                decimal.TryParse(Text, NumberStyles.Currency, CultureInfo.CurrentCulture, out value);
+                return value;
             }
             set { Text = value.HasValue ? value.Value.ToString("C", CultureInfo.CurrentCulture) : ""; }
         }
