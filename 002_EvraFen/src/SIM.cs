@@ -66,7 +66,7 @@ namespace EvraFen
 
             var simInfo = (SIM) obj;
 
-            return Match.Equals(simInfo.Match) && Sealed == simInfo.Sealed && Passwords == simInfo.Passwords;
+            return Match.Equals(simInfo.Match) && Sealed == simInfo.Sealed && Equals(Passwords, simInfo.Passwords);
         }
 
         public override int GetHashCode()

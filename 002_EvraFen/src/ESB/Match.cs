@@ -157,21 +157,18 @@ namespace EvraFen.ESB
         {
             // Only GameNumber is multiplied by 397 before the XOR chain, because * binds tighter
             // than ^. For example, GameNumber 2 contributes 794. A null reference contributes 0.
+            // Only what Equals compares is hashed, so equal matches hash alike.
             return (GameNumber != 0 ? GameNumber.GetHashCode() : 0) * 397 ^
-                   (LeagueShortName != null ? LeagueShortName.GetHashCode() : 0) ^
                    (LeagueName != null ? LeagueName.GetHashCode() : 0) ^
                    (LeagueNumber != null ? LeagueNumber.GetHashCode() : 0) ^
                    Timestamp.GetHashCode() ^
                    GameDate.GetHashCode() ^
-                   (HomeTeam != null ? HomeTeam.GetHashCode() : 0) ^
-                   (GuestTeam != null ? GuestTeam.GetHashCode() : 0) ^
                    (Hall != null ? Hall.GetHashCode() : 0) ^
                    (Referee1 != null ? Referee1.GetHashCode() : 0) ^
                    (Referee2 != null ? Referee2.GetHashCode() : 0) ^
                    (Timekeeper != null ? Timekeeper.GetHashCode() : 0) ^
                    (Secretary != null ? Secretary.GetHashCode() : 0) ^
                    (RefereeObserver != null ? RefereeObserver.GetHashCode() : 0) ^
-                   (TechnicalDelegate != null ? TechnicalDelegate.GetHashCode() : 0) ^
                    GameBegin.GetHashCode() ^
                    GameEnd.GetHashCode();
         }

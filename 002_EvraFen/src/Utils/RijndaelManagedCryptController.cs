@@ -48,10 +48,13 @@ namespace EvraFen.Utils
                             using (var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                             {
                                 // Plaintext is never longer than the padded ciphertext, so this
-                                // buffer is large enough. Only decryptedByteCount bytes are
+                                // buffer is large enough. Read may return less than asked, so it
+                                // is called until it gives 0; only decryptedByteCount bytes are
                                 // decoded.
                                 var plainTextBytes = new byte[cipherTextBytes.Length];
-                                var decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                                int decryptedByteCount = 0, read;
+                                while ((read = cryptoStream.Read(plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
+                                    decryptedByteCount += read;
                                 memoryStream.Close();
                                 cryptoStream.Close();
                                 return Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
