@@ -27,13 +27,11 @@ namespace Spielbericht
 
         private void dgGames_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            int index = dgGames.SelectedIndex;
-            // SelectedIndex is -1 when the double-click leaves no row selected, for example on the
-            // header.
+            // The grid may be sorted, so the selected match is looked up in Matches. The index is -1
+            // when the double-click leaves no row selected, for example on the header.
+            int index = SessionController.Instance.Matches.FindIndex(m => m == dgGames.SelectedItem);
             if (index < 0)
                 return;
-            // The grid shows Matches itself, so the selected row position is used directly as the
-            // index into that list.
             Match match = SessionController.Instance.Matches[index];
             SessionController.Instance.CurrentMatch = match;
 

@@ -178,15 +178,14 @@ namespace Spielbericht
                         person.LastName = dr["Nachname"].ToString();
 
                         // Officials are listed as OA to OD instead of a shirt number and are
-                        // stored with shirt number 0. Any other value must be numeric, otherwise
-                        // Convert.ToInt32 throws before the sim file is written.
+                        // stored with shirt number 0, as is a cell that holds no number.
                         if (dr["Trikotnummer"].ToString() == "OA" || dr["Trikotnummer"].ToString() == "OB" || dr["Trikotnummer"].ToString() == "OC" || dr["Trikotnummer"].ToString() == "OD")
                         {
                             person.ShirtNumber = 0;
                         }
                         else
                         {
-                            person.ShirtNumber = Convert.ToInt32(dr["Trikotnummer"]);
+                            person.ShirtNumber = int.TryParse(dr["Trikotnummer"].ToString(), out int shirtNumber) ? shirtNumber : 0;
                         }
 
                         var passport = new Passport();
@@ -233,7 +232,7 @@ namespace Spielbericht
                         }
                         else
                         {
-                            person.ShirtNumber = Convert.ToInt32(dr["Trikotnummer"]);
+                            person.ShirtNumber = int.TryParse(dr["Trikotnummer"].ToString(), out int shirtNumber) ? shirtNumber : 0;
                         }
 
                         var passport = new Passport();
@@ -273,7 +272,7 @@ namespace Spielbericht
                         }
                         else
                         {
-                            person.ShirtNumber = Convert.ToInt32(dr["Trikotnummer"]);
+                            person.ShirtNumber = int.TryParse(dr["Trikotnummer"].ToString(), out int shirtNumber) ? shirtNumber : 0;
                         }
 
                         var passport = new Passport();
@@ -313,7 +312,7 @@ namespace Spielbericht
                         }
                         else
                         {
-                            person.ShirtNumber = Convert.ToInt32(dr["Trikotnummer"]);
+                            person.ShirtNumber = int.TryParse(dr["Trikotnummer"].ToString(), out int shirtNumber) ? shirtNumber : 0;
                         }
 
                         var passport = new Passport();
@@ -351,7 +350,7 @@ namespace Spielbericht
                         }
                         else
                         {
-                            person.ShirtNumber = Convert.ToInt32(dr["Trikotnummer"]);
+                            person.ShirtNumber = int.TryParse(dr["Trikotnummer"].ToString(), out int shirtNumber) ? shirtNumber : 0;
                         }
 
                         var passport = new Passport();
@@ -389,7 +388,7 @@ namespace Spielbericht
                         }
                         else
                         {
-                            person.ShirtNumber = Convert.ToInt32(dr["Trikotnummer"]);
+                            person.ShirtNumber = int.TryParse(dr["Trikotnummer"].ToString(), out int shirtNumber) ? shirtNumber : 0;
                         }
 
                         var passport = new Passport();

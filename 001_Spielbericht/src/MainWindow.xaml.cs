@@ -29,7 +29,10 @@ namespace Spielbericht
 
             try
             {
-                SessionController.Instance.online = new Ping().Send(Properties.Settings.Default.PingAddress).Status == IPStatus.Success;
+                using (var ping = new Ping())
+                {
+                    SessionController.Instance.online = ping.Send(Properties.Settings.Default.PingAddress).Status == IPStatus.Success;
+                }
             }
             catch (Exception)
             {

@@ -41,16 +41,15 @@ namespace Spielbericht
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if (dpDate.Text == "" || txtGameBegin.Text == "" || txtGameEnd.Text == "" || txtGameNumber.Text == "")
+            if (dpDate.Text == "" || txtGameBegin.Text == "" || txtGameEnd.Text == "" || txtGameNumber.Text == "" || !int.TryParse(cbActivPlayer.Text, out int maxPlayer))
             {
                 MessageBox.Show("Bitte geben Sie die erforderlichen Daten ein.");
                 return;
             }
 
-            // cbActivPlayer is editable, so its text must hold an integer here or Convert.ToInt32
-            // throws.
+            // cbActivPlayer is editable; a text that holds no integer was refused above.
             Match m = SessionController.Instance.CurrentMatch;
-            SessionController.Instance.CurrentMatch.MaxPlayer = Convert.ToInt32(cbActivPlayer.Text);
+            SessionController.Instance.CurrentMatch.MaxPlayer = maxPlayer;
             SIM sim = new SIM(m);
             simCreator.createSimFile(sim);
 
@@ -144,16 +143,15 @@ namespace Spielbericht
                 this.ChangeTextboxStatus(false);
                 // Always adds exactly six entries so that the "Weitere Spiele..." entry lands at
                 // index 6, the index ComboBox_SelectionChanged reserves for opening AllGames.
-                // Value is the position in SessionController.Instance.Matches.
+                // Value is the position in SessionController.Instance.Matches. Entries past the end
+                // of that list stay empty and cannot be chosen.
                 for (int i = 0; i <= 5; i++)
                 {
                     ComboboxItem item = new ComboboxItem();
 
-                    if (i >= ma.Count() - 1)
+                    if (i >= ma.Count())
                     {
-                        item.Text = "";
-                        item.Value = i;
-                        this.cbGame.Items.Add(item);
+                        this.cbGame.Items.Add(new ComboBoxItem { IsEnabled = false });
                     }
                     else
                     {
@@ -194,7 +192,7 @@ namespace Spielbericht
                             {
                                 ComboboxItem item = new ComboboxItem();
 
-                                if (i >= matches.Count() - 1)
+                                if (i >= matches.Count())
                                 {
                                     item.Text = "";
                                     item.Value = i;

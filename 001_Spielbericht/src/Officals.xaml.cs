@@ -488,8 +488,14 @@ namespace Spielbericht
                     cost.Allowance = txtReplaceRef1Expenses.Value.Value;
                     referee.Cost = cost;
 
-                    sim.ReplacementReferee1 = referee;
-                    SessionController.Instance.CurrentSim.ReplacementReferee1 = sim.ReplacementReferee1;
+                    // Grid_Loaded fills and shows the replacement rows only when both referees
+                    // are absent. Hidden rows hold nothing loaded, so they replace the stored
+                    // replacement referee only when there is none yet, as Grid_Loaded needs one.
+                    if (txtreplaceref1Name.Visibility == Visibility.Visible || sim.ReplacementReferee1 == null)
+                    {
+                        sim.ReplacementReferee1 = referee;
+                        SessionController.Instance.CurrentSim.ReplacementReferee1 = sim.ReplacementReferee1;
+                    }
                     // The absent referee stays on the match without costs. Grid_Loaded then skips
                     // the cost boxes because Cost is null.
                     SessionController.Instance.CurrentMatch.Referee1.Cost = null;
@@ -519,8 +525,12 @@ namespace Spielbericht
                     cost2.Allowance = txtReplaceRef2Expenses.Value.Value;
                     referee2.Cost = cost2;
 
-                    sim.ReplacementReferee2 = referee2;
-                    SessionController.Instance.CurrentSim.ReplacementReferee2 = sim.ReplacementReferee2;
+                    // As for SR-1, hidden rows only stand in when no replacement referee is stored.
+                    if (txtreplaceref2Name.Visibility == Visibility.Visible || sim.ReplacementReferee2 == null)
+                    {
+                        sim.ReplacementReferee2 = referee2;
+                        SessionController.Instance.CurrentSim.ReplacementReferee2 = sim.ReplacementReferee2;
+                    }
                     SessionController.Instance.CurrentMatch.Referee2.Cost = null;
                 }
 

@@ -1073,9 +1073,9 @@ namespace Spielbericht
             double dWidth = (section.PageSetup.PageWidth.Centimeter - section.PageSetup.LeftMargin.Centimeter -
              section.PageSetup.RightMargin.Centimeter - unClubSite.Centimeter) / 2;
 
-            // Indents the guest table rows by half of what is left of the page width after both
-            // margins and an 8 cm block.
-            table_GuestTeam.Rows.LeftIndent = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(dWidth);
+            // The section's page size and margins are unset and read as 0, so dWidth would be
+            // -4 cm. As in the home table the rows are not indented; RenderObject places the table.
+            table_GuestTeam.Rows.LeftIndent = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(0);
 
 
             // Rahmen um Tabelle

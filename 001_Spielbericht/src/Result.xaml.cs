@@ -23,12 +23,12 @@ namespace Spielbericht
         }
 
         /// <summary>
-        /// Setting Handled to true discards the typed characters. Only digits and commas get
-        /// through, and only typed text passes through this handler.
+        /// Setting Handled to true discards the typed characters. Only digits get through, as the
+        /// fields hold whole numbers, and only typed text passes through this handler.
         /// </summary>
         public void NumberValidationTextBox(object sender, TextCompositionEventArgs e)
         {
-            Regex regex = new Regex("[^0-9,]+"); //regex that matches disallowed text
+            Regex regex = new Regex("[^0-9]+"); //regex that matches disallowed text
             e.Handled = regex.IsMatch(e.Text);
         }
 
@@ -361,8 +361,7 @@ namespace Spielbericht
         }
 
         /// <summary>
-        /// Same half-time check for the home side. This handler updates only the winner text, not
-        /// the points.
+        /// Same half-time check, winner and points for the home side.
         /// </summary>
         private void txtResultHome_LostFocus(object sender, RoutedEventArgs e)
         {
@@ -389,21 +388,27 @@ namespace Spielbericht
 
             EvraFen.ESB.Match match = SessionController.Instance.CurrentMatch;
 
-            // A home final score below the home half-time score only warns. The winner text is
-            // left unchanged.
+            // A home final score below the home half-time score only warns. The winner and the
+            // points are left unchanged.
             if (homeGoals >= halfTimeHomeGoals)
             {
                 if (homeGoals > guestGoals)
                 {
                     winner = match.HomeTeam.Name.ToString();
+                    SessionController.Instance.CurrentMatch.PointsHome = 2;
+                    SessionController.Instance.CurrentMatch.PointsGuest = 0;
                 }
                 else if (guestGoals > homeGoals)
                 {
                     winner = match.GuestTeam.Name.ToString();
+                    SessionController.Instance.CurrentMatch.PointsHome = 0;
+                    SessionController.Instance.CurrentMatch.PointsGuest = 2;
                 }
                 else
                 {
                     winner = "Unentschieden";
+                    SessionController.Instance.CurrentMatch.PointsHome = 1;
+                    SessionController.Instance.CurrentMatch.PointsGuest = 1;
                 }
 
                 txtWinner.Text = winner;

@@ -52,12 +52,13 @@ namespace Spielbericht
     }
     private void DataGrid_AddNewRowInitiating(object sender, AddNewRowInitiatingEventArgs e)
     {
-      int newRowIndex = dtGuest.Rows.Count - 1;
+      //NEUE ZEILE, NOCH NICHT UNBEDINGT IN dtGuest
+      var newRow = (DataRowView)e.NewObject;
 
       //DEFAULTWERTE FALSE SETZEN
-      dtGuest.Rows[newRowIndex]["Torwart"] = false;
-      dtGuest.Rows[newRowIndex]["Aktiv"] = false;
-      dtGuest.Rows[newRowIndex]["IsNewlyAdded"] = true;
+      newRow["Torwart"] = false;
+      newRow["Aktiv"] = false;
+      newRow["IsNewlyAdded"] = true;
     }
     private void DataGrid_RecordDeleted(object sender, RecordDeletedEventArgs args)
 		{
@@ -75,7 +76,8 @@ namespace Spielbericht
 			var grid = sender as SfDataGrid;
 			int columnindex = GridIndexResolver.ResolveToGridVisibleColumnIndex(sender as SfDataGrid, 
                                                     args.RowColumnIndex.ColumnIndex);
-      int rowindex = grid.SelectedIndex;
+      //SORTIERTES GRID: ZEILE IN dtGuest SUCHEN
+      int rowindex = grid.SelectedIndex < 0 ? -1 : dtGuest.Rows.IndexOf(((DataRowView)grid.View.Records[grid.SelectedIndex].Data).Row);
       var column = grid.Columns[columnindex];
 			Match Current_Match = SessionController.Instance.CurrentMatch;
 
@@ -102,7 +104,7 @@ namespace Spielbericht
 				if (dtGuest.Rows[rowindex]["Geburtsdatum"].ToString() == "")
 				{
 					MessageBox.Show("Bitte geben Sie ein gültiges Datum ein");
-					dataGrid.MoveCurrentCell(new RowColumnIndex(rowindex + 1, 2), true);
+					dataGrid.MoveCurrentCell(new RowColumnIndex(args.RowColumnIndex.RowIndex, 2), true);
 				}
 			}
 			//aktive Spieler zählen
@@ -118,7 +120,7 @@ namespace Spielbericht
       Match Current_Match = SessionController.Instance.CurrentMatch;
       int columnindex = GridIndexResolver.ResolveToGridVisibleColumnIndex(grid, args.RowColumnIndex.ColumnIndex);
       GridColumn column = grid.Columns[columnindex];
-      var z = dataGrid.SelectedIndex;
+      var z = dataGrid.SelectedIndex < 0 ? -1 : dtGuest.Rows.IndexOf(((DataRowView)dataGrid.View.Records[dataGrid.SelectedIndex].Data).Row);
       if (column.GetType() == typeof(GridCheckBoxColumn))
       {
         if (z == -1)

@@ -62,13 +62,12 @@ namespace Spielbericht
 
         private void DataGrid_AddNewRowInitiating(object sender, AddNewRowInitiatingEventArgs e)
         {
-            // This assumes the grid has already appended the new row as the last row of dtHome.
-            // Setting IsNewlyAdded to true is what lets DataGrid_CurrentCellBeginEdit open all of
-            // its columns for editing.
-            int index = dtHome.Rows.Count - 1;
-            dtHome.Rows[index]["Torwart"] = false;
-            dtHome.Rows[index]["Aktiv"] = false;
-            dtHome.Rows[index]["IsNewlyAdded"] = true;
+            // NewObject is the new row, which need not be in dtHome yet. Setting IsNewlyAdded to
+            // true is what lets DataGrid_CurrentCellBeginEdit open all of its columns for editing.
+            var newRow = (DataRowView)e.NewObject;
+            newRow["Torwart"] = false;
+            newRow["Aktiv"] = false;
+            newRow["IsNewlyAdded"] = true;
         }
 
         private void DataGrid_RecordDeleted(object sender, RecordDeletedEventArgs args)
@@ -87,12 +86,13 @@ namespace Spielbericht
 
             SfDataGrid grid1 = sender as SfDataGrid;
             int index1 = GridIndexResolver.ResolveToGridVisibleColumnIndex(sender as SfDataGrid, args.RowColumnIndex.ColumnIndex);
-            int SelectedIndex = grid1.SelectedIndex;
+            // The grid may be sorted, so its index is turned into the index of the same row in
+            // dtHome.
+            int SelectedIndex = grid1.SelectedIndex < 0 ? -1 : dtHome.Rows.IndexOf(((DataRowView)grid1.View.Records[grid1.SelectedIndex].Data).Row);
             GridColumn col1 = grid1.Columns[index1];
             Match match = SessionController.Instance.CurrentMatch;
             // With no selection, for example while editing the add-new row, the last table row is
-            // used. SelectedIndex is a grid index used directly on dtHome, so grid order and table
-            // order must match.
+            // used.
             if (SelectedIndex < 0)
             {
                 SelectedIndex = (dtHome.Rows.Count - 1);
@@ -116,8 +116,8 @@ namespace Spielbericht
             else if (col1.MappingName == "Geburtsdatum" && dtHome.Rows[SelectedIndex]["Geburtsdatum"].ToString() == "")
             {
                 MessageBox.Show("Bitte geben Sie ein gültiges Datum ein");
-                // Grid row indices count the header row, hence SelectedIndex + 1.
-                RowColumnIndex rowindex = new RowColumnIndex(SelectedIndex + 1, 2);
+                // The edited cell's grid row, which counts the header row.
+                RowColumnIndex rowindex = new RowColumnIndex(args.RowColumnIndex.RowIndex, 2);
                 dataGrid.MoveCurrentCell(rowindex);
             }
             // The label shows active players against the match limit, for example "12/14".
@@ -131,7 +131,8 @@ namespace Spielbericht
             int index = GridIndexResolver.ResolveToGridVisibleColumnIndex(grid, args.RowColumnIndex.ColumnIndex);
             GridColumn col = grid.Columns[index];
 
-            int SelectedIndex = dataGrid.SelectedIndex;
+            // As in DataGrid_CurrentCellEndEdit, the grid's index is turned into dtHome's.
+            int SelectedIndex = dataGrid.SelectedIndex < 0 ? -1 : dtHome.Rows.IndexOf(((DataRowView)dataGrid.View.Records[dataGrid.SelectedIndex].Data).Row);
 
             // Only the Aktiv and Torwart checkbox columns run the limit and shirt-number check. A
             // Torwart change therefore also revalidates the row's Aktiv flag.

@@ -71,7 +71,7 @@ namespace Spielbericht
                         if (passport.Position.PositionName != PositionName.OfficalA && passport.Position.PositionName != PositionName.OfficalB && passport.Position.PositionName != PositionName.OfficalC && passport.Position.PositionName != PositionName.OfficalD)
                         {
                             // The birthdate is stored as a short date string in the current
-                            // culture. Convert.ToDateTime in btnNext_Click parses it back with
+                            // culture. DateTime.TryParse in btnNext_Click parses it back with
                             // that same culture.
                             dtHome.Rows.Add(passport.PassNumber, passport.Player.FirstName, passport.Player.LastName, passport.Player.Birthdate.ToShortDateString(), passport.Player.ShirtNumber, false);
                         }
@@ -125,16 +125,21 @@ namespace Spielbericht
 
                     if (query == null || query.Count() == 0)
                     {
+                        // The grid is editable. A row whose date or shirt number does not parse
+                        // is reported and left out, and the other rows are still taken over.
+                        if (!DateTime.TryParse(item["Geburtsdatum"].ToString(), out DateTime birthdate) || !int.TryParse(item["Trikotnummer"].ToString(), out int shirtNumber))
+                        {
+                            MessageBox.Show("Der Spieler " + item["Nachname"] + ", " + item["Vorname"] + " konnte nicht hinzugefügt werden, da Geburtsdatum oder Rückennummer ungültig sind", "VELTEVIK|Spielbericht - Pässe nachladen", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                            continue;
+                        }
                         var result = new Passport();
                         result.PassNumber = item["Passnummer"].ToString();
 
                         var player = new Person();
                         player.LastName = item["Nachname"].ToString();
                         player.FirstName = item["Vorname"].ToString();
-                        // The grid is editable. A date or shirt number that does not parse throws
-                        // here, and rows handled before it stay added to the match.
-                        player.Birthdate = Convert.ToDateTime(item["Geburtsdatum"]);
-                        player.ShirtNumber = Convert.ToInt32(item["Trikotnummer"]);
+                        player.Birthdate = birthdate;
+                        player.ShirtNumber = shirtNumber;
                         result.Player = player;
                         // The new pass gets no Position, only the squad flag.
                         result.Squad = true;

@@ -30,7 +30,6 @@ namespace Spielbericht
         private void btnNew_Click(object sender, RoutedEventArgs e)
         {
             var innerNewGame = new NewGame();
-            var innerStart = new Start();
             this.Close();
             innerNewGame.ShowDialog();
 

@@ -73,6 +73,15 @@ namespace Spielbericht
                         MessageBox.Show("Das Spiel wurde erfolgreich versiegelt ... ");
                         MessageBox.Show("... denken Sie daran, dass die Spieldaten nur mit bestehender Internetverbindung übertragen werden können!!!");
                         await Seal(false);
+                        // As after an emergency seal, all inputs are locked, also when Seal was
+                        // offline.
+                        txtPasswordHome.IsEnabled = false;
+                        txtPasswordGuest.IsEnabled = false;
+                        txtPasswordReferee1.IsEnabled = false;
+                        txtPasswordReferee2.IsEnabled = false;
+                        BtnSeal.IsEnabled = false;
+                        BtnHardSeal.IsEnabled = false;
+                        btnBack.IsEnabled = false;
                     }
                     else
                     {
@@ -200,6 +209,7 @@ namespace Spielbericht
             {
                 SessionController.Instance.online = false;
             }
+            ping.Dispose();
             var sim = SessionController.Instance.CurrentSim;
             // A report reopened after sealing gets locked inputs. Resending is offered only when
             // online, since Seal needs a connection to post.

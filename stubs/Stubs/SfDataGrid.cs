@@ -141,6 +141,15 @@ namespace Syncfusion.UI.Xaml.Grid
 
     public class AddNewRowInitiatingEventArgs : EventArgs
     {
+        public AddNewRowInitiatingEventArgs(object newObject)
+        {
+            NewObject = newObject;
+        }
+
+        /// <summary>
+        /// The new record, for a DataTable its DataRowView.
+        /// </summary>
+        public object NewObject { get; }
     }
 
     public abstract class GridColumn
@@ -313,9 +322,13 @@ namespace Syncfusion.UI.Xaml.Grid
             return new RowColumnIndex(row.GetIndex() + 1, grid.Columns.IndexOf(column));
         }
 
-        private static int RecordIndex(DataGridRow row)
+        /// <summary>
+        /// The item's place in the view, read after a change that may have moved it in a sorted
+        /// view; -1 for the add-new row.
+        /// </summary>
+        private int RecordIndex(bool isNew, object item)
         {
-            return row.IsNewItem ? -1 : row.GetIndex();
+            return isNew ? -1 : grid.Items.IndexOf(item);
         }
 
         /// <summary>
@@ -342,15 +355,16 @@ namespace Syncfusion.UI.Xaml.Grid
                 var key = e.EditingEventArgs as KeyEventArgs;
                 if (e.EditingEventArgs is MouseButtonEventArgs || (key != null && key.Key == Key.Space))
                 {
+                    bool isNew = e.Row.IsNewItem;
                     DataRow row = ((DataRowView)e.Row.Item).Row;
                     row[column.MappingName] = !(row[column.MappingName] is bool && (bool)row[column.MappingName]);
-                    Raise(cell, RecordIndex(e.Row), () => CurrentCellValueChanged?.Invoke(this, new CurrentCellValueChangedEventArgs(rowColumnIndex, column)));
+                    Raise(cell, RecordIndex(isNew, cell.Item), () => CurrentCellValueChanged?.Invoke(this, new CurrentCellValueChangedEventArgs(rowColumnIndex, column)));
                 }
                 return;
             }
 
             var args = new CurrentCellBeginEditEventArgs(rowColumnIndex, column);
-            Raise(cell, RecordIndex(e.Row), () => CurrentCellBeginEdit?.Invoke(this, args));
+            Raise(cell, RecordIndex(e.Row.IsNewItem, cell.Item), () => CurrentCellBeginEdit?.Invoke(this, args));
             e.Cancel = args.Cancel;
             editing = !args.Cancel;
         }
@@ -363,21 +377,22 @@ namespace Syncfusion.UI.Xaml.Grid
                 return;
             }
 
-            RowColumnIndex rowColumnIndex = CellIndex(e.Row, e.Column);
             GridColumn column = Columns[grid.Columns.IndexOf(e.Column)];
             var cell = new DataGridCellInfo(e.Row.Item, e.Column);
-            int index = RecordIndex(e.Row);
+            bool isNew = e.Row.IsNewItem;
             // The cell writes its value into the row after this event, so the row is committed and
             // the events raised once that is done; the handlers read the new value from the table.
-            // By then WPF may have moved its current cell and selection on, so the events name
-            // the edited row and cell. A cell that Tab already opened for editing stays open.
+            // By then WPF may have moved its current cell and selection on, and a sorted view the
+            // row, so the events name the edited row and cell where they are now. A cell that Tab
+            // already opened for editing stays open.
             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 if (!editing)
                 {
                     grid.CommitEdit(DataGridEditingUnit.Row, true);
                 }
-                Raise(cell, index, () =>
+                var rowColumnIndex = new RowColumnIndex(grid.Items.IndexOf(cell.Item) + 1, grid.Columns.IndexOf(e.Column));
+                Raise(cell, RecordIndex(isNew, cell.Item), () =>
                 {
                     CurrentCellValueChanged?.Invoke(this, new CurrentCellValueChangedEventArgs(rowColumnIndex, column));
                     CurrentCellEndEdit?.Invoke(this, new CurrentCellEndEditEventArgs(rowColumnIndex));
@@ -387,10 +402,10 @@ namespace Syncfusion.UI.Xaml.Grid
 
         private void Grid_InitializingNewItem(object sender, InitializingNewItemEventArgs e)
         {
-            // The new row goes into the table at once, as its last row, before the windows set
-            // its defaults.
+            // The new row goes into the table at once, as its last row, where the windows look for
+            // the row being added while no record is selected.
             (e.NewItem as DataRowView)?.EndEdit();
-            AddNewRowInitiating?.Invoke(this, new AddNewRowInitiatingEventArgs());
+            AddNewRowInitiating?.Invoke(this, new AddNewRowInitiatingEventArgs(e.NewItem));
         }
 
         private void Grid_PreviewKeyDown(object sender, KeyEventArgs e)

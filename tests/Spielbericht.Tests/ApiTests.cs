@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using EvraFen;
 using EvraFen.ESB;
@@ -27,10 +28,7 @@ namespace Spielbericht.Tests
         {
             Directory.CreateDirectory(folder);
             File.Copy(AppDomain.CurrentDomain.BaseDirectory + "/data.json", Path.Combine(folder, "data.json"));
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = FreePort();
             server = new ApiServer.ApiServer(folder);
             server.Start("http://127.0.0.1:" + port + "/api/");
             Properties.Settings.Default["ApiUrl"] = "http://127.0.0.1:" + port + "/api";
@@ -39,6 +37,15 @@ namespace Spielbericht.Tests
         public void Dispose()
         {
             server.Dispose();
+        }
+
+        private static int FreePort()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
         }
 
         private static MatchEnvelope Envelope(string login, string password, int amount)
@@ -102,6 +109,30 @@ namespace Spielbericht.Tests
 
             var refused = await Assert.ThrowsAsync<ResponseException>(() => RequestManager.DoPost<bool>("SIM", new { Sealed = true }));
             Assert.Equal(HttpStatusCode.BadRequest, refused.Status);
+        }
+
+        [Fact]
+        public async Task DoGet_SendsAGetWithThePayloadAsTheQuery()
+        {
+            // A listener of its own sees the request; the stand-in service answers POSTs only.
+            int port = FreePort();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/api/");
+                listener.Start();
+                Properties.Settings.Default["ApiUrl"] = "http://127.0.0.1:" + port + "/api";
+                Task<string> seen = listener.GetContextAsync().ContinueWith(t =>
+                {
+                    string request = t.Result.Request.HttpMethod + " " + t.Result.Request.Url.PathAndQuery;
+                    byte[] reply = Encoding.UTF8.GetBytes("true");
+                    t.Result.Response.OutputStream.Write(reply, 0, reply.Length);
+                    t.Result.Response.Close();
+                    return request;
+                });
+
+                Assert.True(await RequestManager.DoGet<bool>("Passport", new { TeamNr = "1002", Name = "TV Muster" }));
+                Assert.Equal("GET /api/Passport?TeamNr=1002&Name=TV%20Muster", await seen);
+            }
         }
     }
 }

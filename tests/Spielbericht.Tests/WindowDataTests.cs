@@ -1,6 +1,7 @@
 using System.Data;
 using System.IO;
 using System.Linq;
+using EvraFen;
 using Spielbericht.Core;
 using Spielbericht.ViewModel;
 using Xunit;
@@ -24,8 +25,14 @@ namespace Spielbericht.Tests
             Assert.Equal("", home.Rows[1]["ZweiMin1"]);
             Assert.True((bool)home.Rows[3]["Offizieller"]);
             Assert.Equal(5, home.Rows[3]["Verwarnung"]);
-            Assert.Null(viewModel.SquadGuestDetails);
+            Assert.Empty(viewModel.SquadGuestDetails.Rows);
             Assert.Equal("Gast", viewModel.ClubNameGuest);
+
+            // A squad without active passports still gives a table that takes a new passport.
+            sim.Match.HomeTeam.Passports.Clear();
+            viewModel = new GridViewModel();
+            viewModel.AddEmployeeHandler(Sample.Pass("P7", "Nina", "Neu", 7, PositionName.FieldPlayer));
+            Assert.Equal("7", viewModel.SquadHomeDetails.Rows[0]["Trikotnummer"]);
         }
 
         [Fact]

@@ -440,6 +440,7 @@ namespace Spielbericht.Core
                                 if (pEvent.Category == Category.TimePenaltyDisqualification)
                                 {
                                     dt.Rows[rowIndex]["2MIN + D"] = pEvent.GameTime.ToString();
+                                    dt.Rows[rowIndex]["SPIELSTAND"] = pEvent.Score.ToString();
                                 }
 
                                 if (pEvent.Category == Category.Disqualification)
@@ -522,19 +523,21 @@ namespace Spielbericht.Core
                 {
                     if (x1[i] != y1[i])
                     {
+                        // Parts such as "01" and "1" compare equal, and later parts decide.
                         returnVal = PartCompare(x1[i], y1[i]);
-                        return isAscending ? returnVal : -returnVal;
+                        if (returnVal != 0)
+                            return isAscending ? returnVal : -returnVal;
                     }
                 }
-                // When every shared part matches, the value with more parts sorts first. "A1"
-                // splits into ["A", "1", ""] and so sorts before "A", which splits into ["A"].
+                // When every shared part matches, the value with fewer parts sorts first. "A"
+                // splits into ["A"] and so sorts before "A1", which splits into ["A", "1", ""].
                 if (y1.Length > x1.Length)
                 {
-                    returnVal = 1;
+                    returnVal = -1;
                 }
                 else if (x1.Length > y1.Length)
                 {
-                    returnVal = -1;
+                    returnVal = 1;
                 }
                 else
                 {

@@ -1,5 +1,6 @@
 using Spielbericht.Exceptions;
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -26,9 +27,13 @@ namespace Spielbericht.Net
             return DoPost<R>(route, payload, "application/json");
         }
 
+        /// <summary>
+        /// A GET carries no body, so the payload's properties are sent as the query string.
+        /// </summary>
         public static Task<R> DoGet<R>(string route, object payload)
         {
-            return DoPost<R>(route, payload, "application/json");
+            var query = payload.GetType().GetProperties().Select(p => p.Name + "=" + Uri.EscapeDataString(Convert.ToString(p.GetValue(payload, null))));
+            return DoGet<R>(route + "?" + string.Join("&", query));
         }
 
         /// <summary>

@@ -110,7 +110,7 @@ namespace Spielbericht.ViewModel
         
         /// <summary>
         /// Adds the columns to the caller's table and fills it, but returns a new sorted copy, or
-        /// null when no row was added.
+        /// the empty table itself when no row was added, so that rows can still be added to it.
         /// </summary>
         public DataTable GetSquadDetails(DataTable dt)
         {
@@ -329,7 +329,7 @@ namespace Spielbericht.ViewModel
             }
             
 
-            DataTable dtResult = null;
+            DataTable dtResult = dt;
 
             //sort the datatable
             if (dt != null && dt.Rows.Count > 0)

@@ -42,25 +42,26 @@ namespace Spielbericht.ViewModel
 
             int returnVal;
 
-            // The first differing part decides the order. Two parts compare as numbers only when
-            // both parse as int.
+            // The first part that compares unequal decides the order. Two parts compare as numbers
+            // only when both parse as int, so "01" and "1" are equal and later parts decide.
             for (int i = 0; i < x1.Length && i < y1.Length; i++)
             {
                 if (x1[i] != y1[i])
                 {
                     returnVal = PartCompare(x1[i], y1[i]);
-                    return isAscending ? returnVal : -returnVal;
+                    if (returnVal != 0)
+                        return isAscending ? returnVal : -returnVal;
                 }
             }
-            // When all shared parts are equal, the string with more parts sorts first in ascending
-            // order.
+            // When all shared parts are equal, the string with fewer parts sorts first in
+            // ascending order, so "Kader" comes before "Kader 2".
             if (y1.Length > x1.Length)
             {
-                returnVal = 1;
+                returnVal = -1;
             }
             else if (x1.Length > y1.Length)
             {
-                returnVal = -1;
+                returnVal = 1;
             }
             else
             {
