@@ -221,13 +221,13 @@ namespace Spielbericht
                         Console.Write("You did it!");
                     }
                 }
-                catch (System.Net.WebException ex)
+                catch (System.Net.Http.HttpRequestException ex)
                 {
-                    Console.Write(ex.Message);
+                    MessageBox.Show("Die Spiele konnten nicht geladen werden! \r\n" + ex.Message);
                 }
                 catch (ResponseException ex)
                 {
-                    Console.Write(ex.Message);
+                    MessageBox.Show("Die Spiele konnten nicht geladen werden! \r\n" + ex.Message);
                 }
             }
         }
@@ -278,7 +278,7 @@ namespace Spielbericht
                 }
                 // Button_Click overwrites MaxPlayer again from the box text before the file is
                 // created.
-                no.MaxPlayer = Convert.ToInt32(cbActivPlayer.SelectedIndex);
+                no.MaxPlayer = int.TryParse(cbActivPlayer.Text, out int maxPlayer) ? maxPlayer : 0;
                 SessionController.Instance.CurrentMatch = no;
                 SessionController.Instance.CurrentMatch.FileName = this.txtGameShortName.Text.Replace("/", "_");
                 SessionController.Instance.online = true;
@@ -373,10 +373,11 @@ namespace Spielbericht
 
         private void txtGameBegin_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Typing two digits appends the colon, so only digits need to be accepted. Setting
-            // Text raises TextChanged again, but with three characters nothing more happens. The
-            // caret is moved to the end because replacing Text resets it.
-            if (this.txtGameBegin.Text.Length == 2)
+            // Typing two digits appends the colon, so only digits need to be accepted; deleting
+            // back to two characters does not, so the hour can be corrected. Setting Text raises
+            // TextChanged again, but with three characters nothing more happens. The caret is
+            // moved to the end because replacing Text resets it.
+            if (this.txtGameBegin.Text.Length == 2 && e.Changes.Any(c => c.AddedLength > 0))
             {
                 this.txtGameBegin.Text = this.txtGameBegin.Text + ":";
                 this.txtGameBegin.Focus();
@@ -393,7 +394,7 @@ namespace Spielbericht
 
         private void txtGameEnd_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (this.txtGameEnd.Text.Length == 2)
+            if (this.txtGameEnd.Text.Length == 2 && e.Changes.Any(c => c.AddedLength > 0))
             {
                 this.txtGameEnd.Text = this.txtGameEnd.Text + ":";
                 this.txtGameEnd.Focus();

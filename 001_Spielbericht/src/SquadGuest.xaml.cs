@@ -474,6 +474,8 @@ namespace Spielbericht
 				txtPasswordGuest.Background = (Brush)bc.ConvertFrom("#5cb85c");
 			}
 			txtPasswordGuest.IsEnabled = true;
+			txtShirtColorKeeper.IsEnabled = true;
+			txtShirtColorPlayer.IsEnabled = true;
 			txtOfficalAFirstName.IsEnabled = true;
 			txtOfficalALastName.IsEnabled = true;
 			txtOfficalBFirstName.IsEnabled = true;

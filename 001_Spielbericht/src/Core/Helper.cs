@@ -190,8 +190,9 @@ namespace Spielbericht.Core
                 simCreator.createSimFile(sim);
                 passwordbox.Background = (Brush)bc.ConvertFrom("#5cb85c");
             }
-            else if (password != null)
+            else
             {
+                // A stored password that cannot be decrypted shows red as well.
                 passwordbox.Background = (Brush)bc.ConvertFrom("#d9534f");
             }
         }
