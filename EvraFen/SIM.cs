@@ -64,9 +64,9 @@ namespace EvraFen
                 return false;
             }
 
-            var simInfo = (SIM) obj;
+            var sim = (SIM) obj;
 
-            return Match.Equals(simInfo.Match) && Sealed == simInfo.Sealed && Equals(Passwords, simInfo.Passwords);
+            return Match.Equals(sim.Match) && Sealed == sim.Sealed && Equals(Passwords, sim.Passwords);
         }
 
         public override int GetHashCode()

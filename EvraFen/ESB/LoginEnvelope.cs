@@ -33,10 +33,10 @@ namespace EvraFen.ESB
                 return false;
             }
 
-            var responseInfo = (LoginEnvelope)obj;
+            var loginEnvelope = (LoginEnvelope)obj;
 
-            return Login == responseInfo.Login &&
-                   Password == responseInfo.Password;
+            return Login == loginEnvelope.Login &&
+                   Password == loginEnvelope.Password;
         }
 
         public override int GetHashCode()

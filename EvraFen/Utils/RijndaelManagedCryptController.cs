@@ -68,8 +68,8 @@ namespace EvraFen.Utils
         public string encrypt(string plainText, string passPhrase)
         {
             // A fresh random salt and IV on each call make equal inputs give different outputs.
-            var saltStringBytes = Generate256BitsOfRandomEntropy();
-            var ivStringBytes = Generate256BitsOfRandomEntropy();
+            var saltStringBytes = Generate128BitsOfRandomEntropy();
+            var ivStringBytes = Generate128BitsOfRandomEntropy();
             var plainTextBytes = Encoding.UTF8.GetBytes(plainText);
             using (var password = new Rfc2898DeriveBytes(passPhrase, saltStringBytes, DerivationIterations))
             {
@@ -102,10 +102,10 @@ namespace EvraFen.Utils
             }
         }
 
-        private static byte[] Generate256BitsOfRandomEntropy()
+        private static byte[] Generate128BitsOfRandomEntropy()
         {
-            // Fills 16 bytes, matching Keysize/8 for both salt and IV.
-            var randomBytes = new byte[16];
+            // Fills Keysize/8 bytes, for both salt and IV.
+            var randomBytes = new byte[Keysize / 8];
             using (var rngCsp = new RNGCryptoServiceProvider())
             {
                 rngCsp.GetBytes(randomBytes);
