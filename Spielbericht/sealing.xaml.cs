@@ -122,8 +122,8 @@ namespace Spielbericht
                 if (serverResult)
                 {
                     if (emergencySealed)
-                    { lblStatus_dee.Content += "Das Spiel wurde NOTVERSIEGELT!"; }
-                    lblStatus_dee.Content += "\r\nDas Spiel wurde auf dem Server übertragen!";
+                    { lblStatusText.Content += "Das Spiel wurde NOTVERSIEGELT!"; }
+                    lblStatusText.Content += "\r\nDas Spiel wurde auf dem Server übertragen!";
 
                     var mailResult = false;
                     try
@@ -136,7 +136,7 @@ namespace Spielbericht
                     }
                     if (mailResult)
                     {
-                        lblStatus_dee.Content += "\r\nDie Mails wurden verschickt!!";
+                        lblStatusText.Content += "\r\nDie Mails wurden verschickt!!";
 
                         var dbResult = false;
                         try
@@ -149,25 +149,25 @@ namespace Spielbericht
                         }
 
                         if (dbResult)
-                        { lblStatus_dee.Content += "\r\nDas Spiel wurde in die Datenbank eingetragen!!"; }
+                        { lblStatusText.Content += "\r\nDas Spiel wurde in die Datenbank eingetragen!!"; }
                         else
                         {
-                           lblStatus_dee.Content += "\r\nDas Spiel konnte nicht in die Datenbank eingetragen werden!!";
+                           lblStatusText.Content += "\r\nDas Spiel konnte nicht in die Datenbank eingetragen werden!!";
                         }
                     }
                     else
                     {
-                        lblStatus_dee.Content += "\rEs wurden KEINE Mails verschickt!";
+                        lblStatusText.Content += "\rEs wurden KEINE Mails verschickt!";
                     }
                 }
                 else
                 {
                     if (emergencySealed)
-                    { lblStatus_dee.Content += "Das Spiel wurde NOTVERSIEGELT!"; }
-                    lblStatus_dee.Content += "\rDas Spiel wurde nicht auf dem Server übertragen!";
-                    lblStatus_dee.Content += "\rEs wurde keine Mail verschickt!";
-                    lblStatus_dee.Content += "\rEs wurde kein Ergebnis eingetragen!";
-                    lblStatus_dee.Foreground = System.Windows.Media.Brushes.Red;
+                    { lblStatusText.Content += "Das Spiel wurde NOTVERSIEGELT!"; }
+                    lblStatusText.Content += "\rDas Spiel wurde nicht auf dem Server übertragen!";
+                    lblStatusText.Content += "\rEs wurde keine Mail verschickt!";
+                    lblStatusText.Content += "\rEs wurde kein Ergebnis eingetragen!";
+                    lblStatusText.Foreground = System.Windows.Media.Brushes.Red;
                 }
                     
                 txtPasswordHome.IsEnabled = false;
@@ -183,9 +183,9 @@ namespace Spielbericht
                 }
             else
             {
-                lblStatus_dee.Content += "\rDas Spiel wurde Versiegelt \rEs besteht keine Verbindung mit dem Internet!\rBitte prüfen Sie Ihre Internetverbindung.";
-                lblStatus_dee.Foreground = System.Windows.Media.Brushes.Red;
-                lblStatus_dee.Background = System.Windows.Media.Brushes.Silver;
+                lblStatusText.Content += "\rDas Spiel wurde Versiegelt \rEs besteht keine Verbindung mit dem Internet!\rBitte prüfen Sie Ihre Internetverbindung.";
+                lblStatusText.Foreground = System.Windows.Media.Brushes.Red;
+                lblStatusText.Background = System.Windows.Media.Brushes.Silver;
             }
         }
 
@@ -277,19 +277,19 @@ namespace Spielbericht
 
         private void txtPassword_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            string number = "";
+            string team = "";
             // The keys set here must match the strings CheckPassword compares, including the
             // lowercase referee keys. A box whose name matches none leaves the key empty, and
             // CheckPassword then changes nothing.
             if (((PasswordBox)sender).Name.Contains("Home"))
-            { number = "HomeTeam"; }
+            { team = "HomeTeam"; }
             else if (((PasswordBox)sender).Name.Contains("Guest"))
-            { number = "GuestTeam"; }
+            { team = "GuestTeam"; }
             else if (((PasswordBox)sender).Name.Contains("Referee1"))
-            { number = "referee1"; }
+            { team = "referee1"; }
             else if (((PasswordBox)sender).Name.Contains("Referee2"))
-            { number = "referee2"; }
-            CheckPassword(sender as PasswordBox, number);
+            { team = "referee2"; }
+            CheckPassword(sender as PasswordBox, team);
         }
 
         /// <summary>
@@ -298,79 +298,79 @@ namespace Spielbericht
         /// they are. A flag, once set, stays true for the life of the window; a later mismatch only
         /// turns the box red.
         /// </summary>
-        private void CheckPassword(PasswordBox txt, string s)
+        private void CheckPassword(PasswordBox txt, string team)
         {
             var match = SessionController.Instance.CurrentMatch;
 
             var bc = new BrushConverter();
-            dynamic passwordNumber = null;
-            dynamic resultPasswordNumber = null;
-            if (s == "HomeTeam")
+            dynamic password = null;
+            dynamic resultPassword = null;
+            if (team == "HomeTeam")
             {
                 try
                 {
-                    passwordNumber = crypt.decrypt(match.HomeTeam.Password, "Passwort");
-                    resultPasswordNumber = crypt.decrypt(match.HomeTeam.PasswordResult, "Ergebnispasswort");
+                    password = crypt.decrypt(match.HomeTeam.Password, "Passwort");
+                    resultPassword = crypt.decrypt(match.HomeTeam.PasswordResult, "Ergebnispasswort");
                 }
                 catch (Exception e)
                 {
-                    passwordNumber = null;
-                    resultPasswordNumber = null;
+                    password = null;
+                    resultPassword = null;
                 }
             }
-            else if (s == "GuestTeam")
+            else if (team == "GuestTeam")
             {
                 try
                 {
-                    passwordNumber = crypt.decrypt(match.GuestTeam.Password, "Passwort");
-                    resultPasswordNumber = crypt.decrypt(match.GuestTeam.PasswordResult, "Ergebnispasswort");
+                    password = crypt.decrypt(match.GuestTeam.Password, "Passwort");
+                    resultPassword = crypt.decrypt(match.GuestTeam.PasswordResult, "Ergebnispasswort");
                 }
                 catch (Exception e)
                 {
-                    passwordNumber = null;
-                    resultPasswordNumber = null;
+                    password = null;
+                    resultPassword = null;
                 }
             }
-            else if (s == "referee1")
+            else if (team == "referee1")
             {
-                try { passwordNumber = crypt.decrypt(match.Referee1.Password, "Passwort"); }
+                try { password = crypt.decrypt(match.Referee1.Password, "Passwort"); }
                 catch (Exception e)
-                { passwordNumber = null; }
+                { password = null; }
             }
-            else if (s == "referee2")
+            else if (team == "referee2")
             {
                 try
                 {
-                    passwordNumber = crypt.decrypt(match.Referee2.Password, "Passwort");
+                    password = crypt.decrypt(match.Referee2.Password, "Passwort");
                 }
                 catch (Exception e)
                 {
-                    passwordNumber = null;
+                    password = null;
                 }
             }
 
-            if (passwordNumber != null || resultPasswordNumber != null)
+            if (password != null || resultPassword != null)
             {
                 // When only one of the two values decrypted, the other is null and cannot match a
                 // typed string.
-                if (txt.Password == passwordNumber || txt.Password == resultPasswordNumber)
+                if (txt.Password == password || txt.Password == resultPassword)
                 {
-                    if (s == "HomeTeam")
+                    if (team == "HomeTeam")
                     {
                         txt.Background = (System.Windows.Media.Brush)bc.ConvertFrom("#5cb85c");
                         pwHome = true;
                     }
-                    else if (s == "GuestTeam")
+                    else if (team == "GuestTeam")
                     {
                         txt.Background = (System.Windows.Media.Brush)bc.ConvertFrom("#5cb85c");
                         pwGuest = true;
                     }
-                    else if (s == "referee1")
+                    else if (team == "referee1")
                     {
                         txt.Background = (System.Windows.Media.Brush)bc.ConvertFrom("#5cb85c");
                         pwReferee1 = true;
                     }
-                    else if (s == "referee2")
+                    else if (team == "referee2")
                     {
                         txt.Background = (System.Windows.Media.Brush)bc.ConvertFrom("#5cb85c");
                         pwReferee2 = true;
