@@ -1121,10 +1121,9 @@ namespace Spielbericht
 
             #endregion
 
-            string filename = "MixMigraDocAndPdfSharp.pdf";
             // The PDF is named from the match file name plus a suffix. The suffix keeps the before
             // and after reports as separate files.
-            filename = match.FileName + "_presse_vor.pdf";
+            string filename = match.FileName + "_presse_vor.pdf";
 
             try
             {
@@ -1142,7 +1141,7 @@ namespace Spielbericht
             }
         }
 
-        private void btnPrint_Copy_Click(object sender, RoutedEventArgs e)
+        private void btnPrintAfterGame_Click(object sender, RoutedEventArgs e)
         {
             Match match = SessionController.Instance.CurrentSim.Match;
 
@@ -1167,9 +1166,8 @@ namespace Spielbericht
 
             #endregion
 
-            string filename = "MixMigraDocAndPdfSharp.pdf";
             // The "_presse_ende" suffix keeps this file apart from the pre-match report.
-            filename = match.FileName + "_presse_ende.pdf";
+            string filename = match.FileName + "_presse_ende.pdf";
 
             try
             {
