@@ -33,7 +33,7 @@ namespace Spielbericht.ViewModel
             ClubNameGuest = GetClubName("Guest");
         }
 
-        private bool CanAddEmployee(Passport employee)
+        private bool CanAddPlayer(Passport passport)
         {
             return true;
         }
@@ -42,14 +42,14 @@ namespace Spielbericht.ViewModel
         /// Adds to the home table only, after it was sorted, so the row lands at the end;
         /// Passnummer, Torwart and Offizieller stay unset. A null passport adds nothing.
         /// </summary>
-        public void AddEmployeeHandler(Passport employee)
+        public void AddPlayerHandler(Passport passport)
         {
-            if (employee == null)
+            if (passport == null)
                 return;
             DataRow dr = SquadHomeDetails.NewRow();
-            dr["Trikotnummer"] = employee.Player.ShirtNumber;
-            dr["Vorname"] = employee.Player.FirstName;
-            dr["Nachname"] = employee.Player.LastName;
+            dr["Trikotnummer"] = passport.Player.ShirtNumber;
+            dr["Vorname"] = passport.Player.FirstName;
+            dr["Nachname"] = passport.Player.LastName;
             dr["Verwarnung"] = DBNull.Value;
             dr["ZweiMin1"] = "";
             dr["ZweiMin2"] = "";
@@ -138,7 +138,7 @@ namespace Spielbericht.ViewModel
 
             // The table name picks the team: only "Heim" reads the home passports, and any other
             // name reads the guest's.
-            if ((string)dt.TableName == "Heim")
+            if (dt.TableName == "Heim")
             {
                 passports = sim.Match.HomeTeam.Passports;
             }
@@ -256,72 +256,72 @@ namespace Spielbericht.ViewModel
                 // the same category, the last one in list order wins.
                 for (int j = 0; j < dt.Rows.Count; j++)
                 {
-                    foreach (PlayerEvent events_Player in events)
+                    foreach (PlayerEvent playerEvent in events)
                     {
                         // The pass number is tried first and empty numbers never match. Any row
                         // that fails this test, player or official, falls back to matching by
                         // first and last name.
-                        if (dt.Rows[j]["Passnummer"].ToString() == events_Player.Player.PassNumber && dt.Rows[j]["Passnummer"].ToString() != "")
+                        if (dt.Rows[j]["Passnummer"].ToString() == playerEvent.Player.PassNumber && dt.Rows[j]["Passnummer"].ToString() != "")
                         {
-                            if (events_Player.Category == Category.Warning)
+                            if (playerEvent.Category == Category.Warning)
                             {
-                                dt.Rows[j]["Verwarnung"] = events_Player.GameTime.ToString();
+                                dt.Rows[j]["Verwarnung"] = playerEvent.GameTime.ToString();
                             }
-                            if (events_Player.Category == Category.TimePenalty)
+                            if (playerEvent.Category == Category.TimePenalty)
                             {
-                                dt.Rows[j]["ZweiMin1"] = events_Player.GameTime.ToString();
+                                dt.Rows[j]["ZweiMin1"] = playerEvent.GameTime.ToString();
                             }
-                            if(events_Player.Category == Category.TimePenalty2)
+                            if(playerEvent.Category == Category.TimePenalty2)
                             {
-                                dt.Rows[j]["ZweiMin2"] = events_Player.GameTime.ToString();
+                                dt.Rows[j]["ZweiMin2"] = playerEvent.GameTime.ToString();
                             }
-                            if (events_Player.Category == Category.TimePenaltyDisqualification)
+                            if (playerEvent.Category == Category.TimePenaltyDisqualification)
                             {
-                                dt.Rows[j]["ZweiMinDisqualifikation"] = events_Player.GameTime.ToString();
+                                dt.Rows[j]["ZweiMinDisqualifikation"] = playerEvent.GameTime.ToString();
                                 // Only time-penalty disqualification, disqualification and blue
                                 // card record the score, and they share one Spielstand cell, so
                                 // the last of these events in list order sets it.
-                                dt.Rows[j]["Spielstand"] = events_Player.Score.ToString();
+                                dt.Rows[j]["Spielstand"] = playerEvent.Score.ToString();
                             }
-                            if (events_Player.Category == Category.Disqualification)
+                            if (playerEvent.Category == Category.Disqualification)
                             {
-                                dt.Rows[j]["Disqualifikation"] = events_Player.GameTime.ToString();
-                                dt.Rows[j]["Spielstand"] = events_Player.Score.ToString();
+                                dt.Rows[j]["Disqualifikation"] = playerEvent.GameTime.ToString();
+                                dt.Rows[j]["Spielstand"] = playerEvent.Score.ToString();
                             }
-                            if (events_Player.Category == Category.BlueCard)
+                            if (playerEvent.Category == Category.BlueCard)
                             {
-                                dt.Rows[j]["BlaueKarte"] = events_Player.GameTime.ToString();
-                                dt.Rows[j]["Spielstand"] = events_Player.Score.ToString();
+                                dt.Rows[j]["BlaueKarte"] = playerEvent.GameTime.ToString();
+                                dt.Rows[j]["Spielstand"] = playerEvent.Score.ToString();
                             }
                         }
-                        else if (dt.Rows[j]["Vorname"].ToString().Equals(events_Player.Player.Player.FirstName) && dt.Rows[j]["Nachname"].ToString().Equals(events_Player.Player.Player.LastName))
+                        else if (dt.Rows[j]["Vorname"].ToString().Equals(playerEvent.Player.Player.FirstName) && dt.Rows[j]["Nachname"].ToString().Equals(playerEvent.Player.Player.LastName))
                         {
-                            if (events_Player.Category == Category.Warning)
+                            if (playerEvent.Category == Category.Warning)
                             {
-                                dt.Rows[j]["Verwarnung"] = events_Player.GameTime.ToString();
+                                dt.Rows[j]["Verwarnung"] = playerEvent.GameTime.ToString();
                             }
-                            if (events_Player.Category == Category.TimePenalty)
+                            if (playerEvent.Category == Category.TimePenalty)
                             {
-                                dt.Rows[j]["ZweiMin1"] = events_Player.GameTime.ToString();
+                                dt.Rows[j]["ZweiMin1"] = playerEvent.GameTime.ToString();
                             }
-                            if (events_Player.Category == Category.TimePenalty2)
+                            if (playerEvent.Category == Category.TimePenalty2)
                             {
-                                dt.Rows[j]["ZweiMin2"] = events_Player.GameTime.ToString();
+                                dt.Rows[j]["ZweiMin2"] = playerEvent.GameTime.ToString();
                             }
-                            if (events_Player.Category == Category.TimePenaltyDisqualification)
+                            if (playerEvent.Category == Category.TimePenaltyDisqualification)
                             {
-                                dt.Rows[j]["ZweiMinDisqualifikation"] = events_Player.GameTime.ToString();
-                                dt.Rows[j]["Spielstand"] = events_Player.Score.ToString();
+                                dt.Rows[j]["ZweiMinDisqualifikation"] = playerEvent.GameTime.ToString();
+                                dt.Rows[j]["Spielstand"] = playerEvent.Score.ToString();
                             }
-                            if (events_Player.Category == Category.Disqualification)
+                            if (playerEvent.Category == Category.Disqualification)
                             {
-                                dt.Rows[j]["Disqualifikation"] = events_Player.GameTime.ToString();
-                                dt.Rows[j]["Spielstand"] = events_Player.Score.ToString();
+                                dt.Rows[j]["Disqualifikation"] = playerEvent.GameTime.ToString();
+                                dt.Rows[j]["Spielstand"] = playerEvent.Score.ToString();
                             }
-                            if (events_Player.Category == Category.BlueCard)
+                            if (playerEvent.Category == Category.BlueCard)
                             {
-                                dt.Rows[j]["BlaueKarte"] = events_Player.GameTime.ToString();
-                                dt.Rows[j]["Spielstand"] = events_Player.Score.ToString();
+                                dt.Rows[j]["BlaueKarte"] = playerEvent.GameTime.ToString();
+                                dt.Rows[j]["Spielstand"] = playerEvent.Score.ToString();
                             }
                         }
                     }
@@ -350,16 +350,16 @@ namespace Spielbericht.ViewModel
         public String GetClubName(String team)
         {
             Match match = SessionController.Instance.CurrentMatch;
-            String home = "";
+            String name = "";
             if (team == "Home")
             {
-                home = match.HomeTeam.Name;
+                name = match.HomeTeam.Name;
             }
             else
             {
-                home = match.GuestTeam.Name;
+                name = match.GuestTeam.Name;
             }
-            return home;
+            return name;
         }
     }
 }

@@ -21,13 +21,13 @@ namespace Spielbericht.ViewModel{
         {
 
             // Level 1
-            var productItem = new Model() { Header = "Menü" };
+            var menuItem = new Model() { Header = "Menü" };
 
             // Populate sub menu items - SubItems
-            PopulateSubSubItems(productItem);
+            PopulateSubSubItems(menuItem);
 
-            // Add products Menu in MenuItems.
-            MenuItems.Add(productItem);
+            // Add the menu to MenuItems.
+            MenuItems.Add(menuItem);
 
         }
 
@@ -35,7 +35,7 @@ namespace Spielbericht.ViewModel{
         /// Hangs "Fenster" under the given item, then the six window entries under "Fenster". The
         /// order of the Add calls is the menu order.
         /// </summary>
-        private void PopulateSubSubItems(Model product)
+        private void PopulateSubSubItems(Model menu)
         {
 
             Model fenster = new Model() { Header = "Fenster" };
@@ -44,14 +44,14 @@ namespace Spielbericht.ViewModel{
             Model offiziell = new Model() { Header = "Offizielle" };
             Model versiegeln = new Model() { Header = "Versiegeln" };
             Model neuesspiel = new Model() { Header = "Neues Spiel" };
-            Model Spiel = new Model() { Header = "Spiel" };
-            product.SubItems.Add(fenster);
+            Model spiel = new Model() { Header = "Spiel" };
+            menu.SubItems.Add(fenster);
             fenster.SubItems.Add(heimkader);
             fenster.SubItems.Add(gastkader);
             fenster.SubItems.Add(offiziell);
             fenster.SubItems.Add(versiegeln);
             fenster.SubItems.Add(neuesspiel);
-            fenster.SubItems.Add(Spiel);
+            fenster.SubItems.Add(spiel);
         }
 
     }

@@ -31,7 +31,7 @@ namespace Spielbericht.Tests
             // A squad without active passports still gives a table that takes a new passport.
             sim.Match.HomeTeam.Passports.Clear();
             viewModel = new GridViewModel();
-            viewModel.AddEmployeeHandler(Sample.Pass("P7", "Nina", "Neu", 7, PositionName.FieldPlayer));
+            viewModel.AddPlayerHandler(Sample.Pass("P7", "Nina", "Neu", 7, PositionName.FieldPlayer));
             Assert.Equal("7", viewModel.SquadHomeDetails.Rows[0]["Trikotnummer"]);
         }
 
