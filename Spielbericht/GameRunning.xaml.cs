@@ -48,11 +48,10 @@ namespace Spielbericht
         private void dataGrid_RecordDeleting(object sender, RecordDeletingEventArgs e)
         {
             var dg = sender as SfDataGrid;
-            DataTable dtHome = new DataTable();
-            dtHome = dg.ItemsSource as DataTable;            
-            if(dtHome != null)
+            DataTable dt = dg.ItemsSource as DataTable;
+            if(dt != null)
             {
-                var count = dtHome.Rows.Count;
+                var count = dt.Rows.Count;
             }         
         }
 
@@ -133,12 +132,9 @@ namespace Spielbericht
             //Daten holen vom aktuellsten Sim
 
             var sim = SessionController.Instance.CurrentSim;
-            DataTable dtHome = new DataTable("Heim");
-            DataTable dtGuest = new DataTable("Gast");
+            DataTable dtHome = dgHome.ItemsSource as DataTable;
+            DataTable dtGuest = dgGuest.ItemsSource as DataTable;
             DataTable dt = new DataTable();
-
-            dtHome = dgHome.ItemsSource as DataTable;
-            dtGuest = dgGuest.ItemsSource as DataTable;
 
             // The home rows are copied so that merging the guest rows leaves the home grid's
             // source table untouched. If the home table is missing or empty, the guest table is
