@@ -74,7 +74,7 @@ namespace Spielbericht
 		{
 			// Evaluate the current column index
 			var grid = sender as SfDataGrid;
-			int columnindex = GridIndexResolver.ResolveToGridVisibleColumnIndex(sender as SfDataGrid, 
+			int columnindex = GridIndexResolver.ResolveToGridVisibleColumnIndex(grid, 
                                                     args.RowColumnIndex.ColumnIndex);
       //SORTIERTES GRID: ZEILE IN dtGuest SUCHEN
       int rowindex = grid.SelectedIndex < 0 ? -1 : dtGuest.Rows.IndexOf(((DataRowView)grid.View.Records[grid.SelectedIndex].Data).Row);
@@ -120,39 +120,39 @@ namespace Spielbericht
       Match Current_Match = SessionController.Instance.CurrentMatch;
       int columnindex = GridIndexResolver.ResolveToGridVisibleColumnIndex(grid, args.RowColumnIndex.ColumnIndex);
       GridColumn column = grid.Columns[columnindex];
-      var z = dataGrid.SelectedIndex < 0 ? -1 : dtGuest.Rows.IndexOf(((DataRowView)dataGrid.View.Records[dataGrid.SelectedIndex].Data).Row);
+      var rowindex = dataGrid.SelectedIndex < 0 ? -1 : dtGuest.Rows.IndexOf(((DataRowView)dataGrid.View.Records[dataGrid.SelectedIndex].Data).Row);
       if (column.GetType() == typeof(GridCheckBoxColumn))
       {
-        if (z == -1)
+        if (rowindex == -1)
         {
-          z = dtGuest.Rows.Count - 1;
+          rowindex = dtGuest.Rows.Count - 1;
         }
         try
         {
-          if (Convert.ToBoolean(dtGuest.Rows[z]["Aktiv"]))
+          if (Convert.ToBoolean(dtGuest.Rows[rowindex]["Aktiv"]))
           {
-            if (dtGuest.Rows[z]["Trikotnummer"].ToString() != "")
+            if (dtGuest.Rows[rowindex]["Trikotnummer"].ToString() != "")
             {
               if (dtGuest.Select("Aktiv = 'true'").Length > SessionController.Instance.CurrentMatch.MaxPlayer)
               {
-                dtGuest.Rows[z]["Aktiv"] = false;
+                dtGuest.Rows[rowindex]["Aktiv"] = false;
                 MessageBox.Show("Die maximale Anzahl an aktiven Spielern wurde erreicht.", "VELTEVIK|Spielbericht - Gastkader", MessageBoxButton.OK, MessageBoxImage.Information);
               }
               else
               {
-                dtGuest.Rows[z]["IsNewlyAdded"] = false;
+                dtGuest.Rows[rowindex]["IsNewlyAdded"] = false;
               }
             }
             else
             {
-              dtGuest.Rows[z]["Aktiv"] = false;
+              dtGuest.Rows[rowindex]["Aktiv"] = false;
               MessageBox.Show("Bitte geben Sie eine Rückennummer zwischen 1 - 99 ein.", "VELTEVIK|Spielbericht - Gastkader", MessageBoxButton.OK, MessageBoxImage.Information);
             }
           }
         }
         catch (Exception)
         {
-          dtGuest.Rows[z]["Aktiv"] = false;
+          dtGuest.Rows[rowindex]["Aktiv"] = false;
         }
       }
 
@@ -178,7 +178,7 @@ namespace Spielbericht
 
         var rowdata = (record.Data as DataRowView).Row;
         //NEU HINZUGEFÜGT ODER SPALTE TRIKOTNUMMER
-        if (Convert.ToBoolean(rowdata.ItemArray[8]) || e.Column.MappingName == "Trikotnummer")
+        if (Convert.ToBoolean(rowdata["IsNewlyAdded"]) || e.Column.MappingName == "Trikotnummer")
         {
 					e.Cancel = false;
 				}

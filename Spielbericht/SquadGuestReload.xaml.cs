@@ -101,11 +101,10 @@ namespace Spielbericht
         /// </summary>
         private void btnNext_Click(object sender, RoutedEventArgs e)
         {
-            Window window = null;
+            SquadGuest window = null;
             Match currentMatch = SessionController.Instance.CurrentMatch;
             List<Passport> squadGuest = new List<Passport>();
 
-            DataTable dt = new DataTable();
             for (int i = 0; i < Application.Current.Windows.Count; i++)
             {
                 if (Application.Current.Windows[i].Name == "SquadGuest1")
@@ -115,7 +114,7 @@ namespace Spielbericht
                 }
             }
 
-            dt = ((SquadGuest)window).dtGuest;
+            DataTable dt = window.dtGuest;
 
 
             foreach (DataRow item in dtGuest.Rows)

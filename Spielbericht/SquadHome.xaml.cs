@@ -84,12 +84,12 @@ namespace Spielbericht
         private void DataGrid_CurrentCellEndEdit(object sender, CurrentCellEndEditEventArgs args)
         {
 
-            SfDataGrid grid1 = sender as SfDataGrid;
-            int index1 = GridIndexResolver.ResolveToGridVisibleColumnIndex(sender as SfDataGrid, args.RowColumnIndex.ColumnIndex);
+            SfDataGrid grid = sender as SfDataGrid;
+            int index = GridIndexResolver.ResolveToGridVisibleColumnIndex(grid, args.RowColumnIndex.ColumnIndex);
             // The grid may be sorted, so its index is turned into the index of the same row in
             // dtHome.
-            int SelectedIndex = grid1.SelectedIndex < 0 ? -1 : dtHome.Rows.IndexOf(((DataRowView)grid1.View.Records[grid1.SelectedIndex].Data).Row);
-            GridColumn col1 = grid1.Columns[index1];
+            int SelectedIndex = grid.SelectedIndex < 0 ? -1 : dtHome.Rows.IndexOf(((DataRowView)grid.View.Records[grid.SelectedIndex].Data).Row);
+            GridColumn col = grid.Columns[index];
             Match match = SessionController.Instance.CurrentMatch;
             // With no selection, for example while editing the add-new row, the last table row is
             // used.
@@ -98,11 +98,11 @@ namespace Spielbericht
                 SelectedIndex = (dtHome.Rows.Count - 1);
             }
 
-            if (col1.MappingName == "Trikotnummer" || col1.MappingName == "Aktiv" || col1.MappingName == "Torwart")
+            if (col.MappingName == "Trikotnummer" || col.MappingName == "Aktiv" || col.MappingName == "Torwart")
             {
                 // An empty int cell yields "" from ToString. A player cannot stay active after the
                 // shirt number is cleared.
-                if (col1.MappingName == "Trikotnummer" && dtHome.Rows[SelectedIndex]["Trikotnummer"].ToString() == "" && Convert.ToBoolean(dtHome.Rows[SelectedIndex]["Aktiv"]))
+                if (col.MappingName == "Trikotnummer" && dtHome.Rows[SelectedIndex]["Trikotnummer"].ToString() == "" && Convert.ToBoolean(dtHome.Rows[SelectedIndex]["Aktiv"]))
                 {
                     MessageBox.Show("Bitte geben Sie eine Rückennummer zwischen 1 - 99 ein um den Spieler auf Aktiv zu setzen", "VELTEVIK|Spielbericht - Heimkader", MessageBoxButton.OK, MessageBoxImage.Warning);
                     dtHome.Rows[SelectedIndex]["Aktiv"] = false;
@@ -113,7 +113,7 @@ namespace Spielbericht
                 dtHome.AsEnumerable().ToList().ForEach(r => r["Farbe"] = false);
                 Helper.CheckDataTable(dtHome);
             }
-            else if (col1.MappingName == "Geburtsdatum" && dtHome.Rows[SelectedIndex]["Geburtsdatum"].ToString() == "")
+            else if (col.MappingName == "Geburtsdatum" && dtHome.Rows[SelectedIndex]["Geburtsdatum"].ToString() == "")
             {
                 MessageBox.Show("Bitte geben Sie ein gültiges Datum ein");
                 // The edited cell's grid row, which counts the header row.
@@ -191,10 +191,9 @@ namespace Spielbericht
                 DataRow data = (((dataGrid.View.GroupDescriptions.Count > 0)
                                                                  ? (dataGrid.View.TopLevelGroup.DisplayElements[recordIndex] as RecordEntry).Data
                                                                  : dataGrid.View.Records[recordIndex].Data) as DataRowView).Row;
-                // Index 8 is "IsNewlyAdded", from the column order in Grid_Loaded. Existing rows
-                // allow editing only of Trikotnummer, while rows added in the grid allow every
-                // column. Adding or reordering columns there shifts this index.
-                if (Convert.ToBoolean(data[8]) || e.Column.MappingName == "Trikotnummer")
+                // Existing rows allow editing only of Trikotnummer, while rows added in the grid
+                // allow every column.
+                if (Convert.ToBoolean(data["IsNewlyAdded"]) || e.Column.MappingName == "Trikotnummer")
                 {
                     e.Cancel = false;
                     return;

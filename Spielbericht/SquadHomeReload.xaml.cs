@@ -97,10 +97,9 @@ namespace Spielbericht
         /// </summary>
         private void btnNext_Click(object sender, RoutedEventArgs e)
         {
-            Window window = null;
+            SquadHome window = null;
             Match currentMatch = SessionController.Instance.CurrentMatch;
             List<Passport> squadHome = new List<Passport>();
-            DataTable dt = new DataTable();
 
             for (int i = 0; i < Application.Current.Windows.Count; i++)
             {
@@ -111,7 +110,7 @@ namespace Spielbericht
                 }
             }
 
-            dt = ((SquadHome)window).dtHome;
+            DataTable dt = window.dtHome;
 
 
             foreach (DataRow item in dtHome.Rows)
