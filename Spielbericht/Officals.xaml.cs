@@ -562,7 +562,6 @@ namespace Spielbericht
             // This must come before createSimFile so the written file holds the match with the
             // changes above.
             SessionController.Instance.CurrentSim.Match = SessionController.Instance.CurrentMatch;
-            SessionController.Instance.CurrentMatch = SessionController.Instance.CurrentMatch;
             // This writes the whole current sim, not only the officials, each time the user leaves
             // by Weiter, Zurück or Menü.
             simCreator.createSimFile(SessionController.Instance.CurrentSim);
@@ -571,10 +570,8 @@ namespace Spielbericht
 
         private void btnMenue_Click(object sender, RoutedEventArgs e)
         {
-            var _Match = SessionController.Instance.CurrentMatch;
-            var _Sim = SessionController.Instance.CurrentSim;
             // Saving happens before the next window opens and this one closes.
-            SaveToSIM(_Match, _Sim);
+            SaveToSIM(SessionController.Instance.CurrentMatch, SessionController.Instance.CurrentSim);
             Menue winMenue = new Menue();
             winMenue.Show();
             this.Close();
@@ -673,9 +670,7 @@ namespace Spielbericht
 
         private void btnNext_Click(object sender, RoutedEventArgs e)
         {
-            var _Match = SessionController.Instance.CurrentMatch;
-            var _Sim = SessionController.Instance.CurrentSim;
-            SaveToSIM(_Match, _Sim);
+            SaveToSIM(SessionController.Instance.CurrentMatch, SessionController.Instance.CurrentSim);
             Result winResult = new Result();
             winResult.Show();
             this.Close();
@@ -683,9 +678,7 @@ namespace Spielbericht
 
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {
-            var _Match = SessionController.Instance.CurrentMatch;
-            var _Sim = SessionController.Instance.CurrentSim;
-            SaveToSIM(_Match, _Sim);
+            SaveToSIM(SessionController.Instance.CurrentMatch, SessionController.Instance.CurrentSim);
             SquadGuest winSquadGuest = new SquadGuest();
             winSquadGuest.Show();
             this.Close();
