@@ -131,13 +131,13 @@ namespace Spielbericht
                 }
                 else
                 {
-                    string XMLName = m.LeagueShortName.Trim().Replace(" ", "_")
+                    string Name = m.LeagueShortName.Trim().Replace(" ", "_")
                         + "_"
                         + m.GameNumber.ToString("000") + "_"
                         + m.HomeTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue")
                         + "_"
                         + m.GuestTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue");
-                    this.txtGameShortName.Text = NewGame.RemoveSpecialCharacters(XMLName);
+                    this.txtGameShortName.Text = NewGame.RemoveSpecialCharacters(Name);
                 }
                 // Fields of a game taken from the server are locked against editing.
                 this.ChangeTextboxStatus(false);
@@ -241,45 +241,45 @@ namespace Spielbericht
             {
                 int index = (cbGame.SelectedItem as ComboboxItem).Value;
 
-                Match no = SessionController.Instance.Matches[index];
+                Match match = SessionController.Instance.Matches[index];
 
-                this.txtGameBegin.Text = no.GameBegin.ToShortTimeString();
-                this.txtGameEnd.Text = no.GameEnd.ToShortTimeString();
-                this.dpDate.Text = no.GameDate.ToShortDateString();
-                this.txtGuest.Text = no.GuestTeam.Name.ToString();
-                this.txtHT.Text = no.half.ToString();
-                this.txtHome.Text = no.HomeTeam.Name.ToString();
-                this.txtLeague.Text = no.LeagueName.ToString();
-                this.txtGameNumber.Text = no.GameNumber.ToString("000");
-                this.txtStadion.Text = no.Hall.Name.ToString() + ", " + no.Hall.Street + " " + no.Hall.PostcodeCity;
-                if (no.MaxPlayer != 0)
+                this.txtGameBegin.Text = match.GameBegin.ToShortTimeString();
+                this.txtGameEnd.Text = match.GameEnd.ToShortTimeString();
+                this.dpDate.Text = match.GameDate.ToShortDateString();
+                this.txtGuest.Text = match.GuestTeam.Name.ToString();
+                this.txtHT.Text = match.half.ToString();
+                this.txtHome.Text = match.HomeTeam.Name.ToString();
+                this.txtLeague.Text = match.LeagueName.ToString();
+                this.txtGameNumber.Text = match.GameNumber.ToString("000");
+                this.txtStadion.Text = match.Hall.Name.ToString() + ", " + match.Hall.Street + " " + match.Hall.PostcodeCity;
+                if (match.MaxPlayer != 0)
                 {
-                    this.cbActivPlayer.Text = no.MaxPlayer.ToString();
+                    this.cbActivPlayer.Text = match.MaxPlayer.ToString();
                 }
-                if (no.LeagueShortName == "" || no.LeagueShortName == null)
+                if (match.LeagueShortName == "" || match.LeagueShortName == null)
                 {
-                    string Name = no.LeagueName.Trim().Replace(" ", "_")
+                    string Name = match.LeagueName.Trim().Replace(" ", "_")
                         + "_"
-                        + no.GameNumber.ToString("000") + "_"
-                        + no.HomeTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue")
+                        + match.GameNumber.ToString("000") + "_"
+                        + match.HomeTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue")
                         + "_"
-                        + no.GuestTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue");
+                        + match.GuestTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue");
                     this.txtGameShortName.Text = NewGame.RemoveSpecialCharacters(Name);
                 }
                 else
                 {
-                    string Name = no.LeagueShortName.Trim().Replace(" ", "_")
+                    string Name = match.LeagueShortName.Trim().Replace(" ", "_")
                         + "_"
-                        + no.GameNumber.ToString("000") + "_"
-                        + no.HomeTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue")
+                        + match.GameNumber.ToString("000") + "_"
+                        + match.HomeTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue")
                         + "_"
-                        + no.GuestTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue");
+                        + match.GuestTeam.Name.Replace(" ", "_").Replace("ä", "ae").Replace("ö", "oe").Replace("ü", "ue");
                     this.txtGameShortName.Text = NewGame.RemoveSpecialCharacters(Name);
                 }
                 // Button_Click overwrites MaxPlayer again from the box text before the file is
                 // created.
-                no.MaxPlayer = int.TryParse(cbActivPlayer.Text, out int maxPlayer) ? maxPlayer : 0;
-                SessionController.Instance.CurrentMatch = no;
+                match.MaxPlayer = int.TryParse(cbActivPlayer.Text, out int maxPlayer) ? maxPlayer : 0;
+                SessionController.Instance.CurrentMatch = match;
                 SessionController.Instance.CurrentMatch.FileName = this.txtGameShortName.Text.Replace("/", "_");
                 SessionController.Instance.online = true;
                 this.ChangeTextboxStatus(false);
