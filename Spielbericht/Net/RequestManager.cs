@@ -77,9 +77,6 @@ namespace Spielbericht.Net
             JavaScriptSerializer serializer = new JavaScriptSerializer();
             // AutoFormatting sicherstellen
             route = route.StartsWith("/") ? route : "/" + route;
- 
-            // Create an HttpClient instance 
-            HttpClient client = new HttpClient();
 
             // Wir senden
             HttpResponseMessage response = await client.GetAsync(API_URL + route);
