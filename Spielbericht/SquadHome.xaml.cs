@@ -243,9 +243,9 @@ namespace Spielbericht
                 Helper.WritePassportsToSIM(match, dtHome, txtOfficalALastName, txtOfficalAFirstName, txtOfficalBLastName, txtOfficalBFirstName, txtOfficalCLastName, txtOfficalCFirstName, txtOfficalDLastName, txtOfficalDFirstName);
             }
 
-            SquadGuest game = new SquadGuest();
+            SquadGuest squadGuest = new SquadGuest();
             this.Close();
-            game.ShowDialog();
+            squadGuest.ShowDialog();
         }
 
         private async void Grid_Loaded(object sender, RoutedEventArgs e)
@@ -432,11 +432,11 @@ namespace Spielbericht
                 Helper.WritePassportsToSIM(match, dtHome, txtOfficalALastName, txtOfficalAFirstName, txtOfficalBLastName, txtOfficalBFirstName, txtOfficalCLastName, txtOfficalCFirstName, txtOfficalDLastName, txtOfficalDFirstName);
             }
 
-            SquadHomeReload squadhome = new SquadHomeReload();
+            SquadHomeReload squadHomeReload = new SquadHomeReload();
             // Hide rather than Close keeps this window and its table alive while the reload dialog
             // runs.
             this.Hide();
-            squadhome.ShowDialog();
+            squadHomeReload.ShowDialog();
         }
 
         private void txtPasswordHome_GotFocus(object sender, RoutedEventArgs e)
